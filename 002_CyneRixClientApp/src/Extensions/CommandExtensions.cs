@@ -1,0 +1,32 @@
+/*
+ * Lets callers holding a plain ICommand trigger a can-execute recheck by casting it to each
+ * supported command type.
+ */
+using Prism.Commands;
+using System.Windows.Input;
+
+namespace CyneRix.ClientApp.Extensions
+{
+	public static class CommandExtensions
+	{
+		public static void RaiseCanExecuteChanged(this ICommand command)
+		{
+			// Each type check stands alone, and a command of any other type is ignored without
+			// error.
+			if (command is DelegateCommand)
+			{
+				((DelegateCommand)command).RaiseCanExecuteChanged();
+			}
+			
+			if (command is DelegateCommand<object>)
+			{
+				((DelegateCommand<object>)command).RaiseCanExecuteChanged();
+			}
+
+			if (command is Helper.RelayCommand<object>)
+			{
+				((Helper.RelayCommand<object>)command).RaiseCanExecuteChanged();
+			}
+		}
+	}
+}

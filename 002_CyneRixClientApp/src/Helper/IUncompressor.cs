@@ -1,0 +1,7 @@
+namespace CyneRix.ClientApp.Helper
+{
+    public interface IUncompressor
+    {
+        void Uncompress(string filepath, string baseDirectory);
+    }
+}

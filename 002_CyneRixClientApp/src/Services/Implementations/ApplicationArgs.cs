@@ -1,0 +1,13 @@
+/*
+ * Positional record where only Delay and MaxAttempts are required; the prefixes default to empty
+ * and both launch flags to false.
+ */
+#region
+
+
+#endregion
+
+namespace CyneRix.ClientApp.Services.Implementations;
+
+internal record ApplicationArgs(int Delay, int MaxAttempts, string SilentNamePreffix = "",
+    string UiNamePrefix = "", bool UseShell = false, bool UseCmd = false);

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace CyneRix.ClientApp.Services.Interfaces
+{
+    public interface ISchedulerTaskHandler
+    {
+        Task HandleAsync();
+    }
+}

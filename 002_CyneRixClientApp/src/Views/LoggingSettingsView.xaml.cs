@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace CyneRix.ClientApp.Views {
+
+    public partial class LoggingSettingsView : UserControl {
+
+        public LoggingSettingsView() {
+            InitializeComponent();
+        }
+    }
+}

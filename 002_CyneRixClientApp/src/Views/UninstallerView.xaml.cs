@@ -1,0 +1,84 @@
+using CyneRix.ClientApp.ViewModels;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using CyneRix.Controls.UiElements;
+
+namespace CyneRix.ClientApp.Views;
+
+/// <summary>
+/// Interaction logic for UninstallerView.xaml
+/// </summary>
+public partial class UninstallerView: UserControl
+{
+    public UninstallerView()
+    {
+        InitializeComponent();
+
+        // Setup actions
+        ViewModel.PropertyChanged += (_, e) =>
+        {
+            if (string.Equals(e.PropertyName, nameof(ViewModel.IsAllAppsSelected)))
+                HeaderCheckBox.IsChecked = ViewModel.IsAllAppsSelected;
+        };
+    }
+
+    private UninstallerViewModel ViewModel => DataContext as UninstallerViewModel;
+
+    private void ResizeTabControl(double currentWindowWidth)
+    {
+        if (currentWindowWidth < 1500)
+        {
+            SearchBox.Margin = new Thickness(-7, 0, 0, 10);
+            TopCommandBarContainer.Margin = new Thickness(6, 0, -14, 10);
+            Grid.SetRow(TopCommandBarContainer, 1);
+            Grid.SetColumn(TopCommandBarContainer, 0);
+            Grid.SetColumnSpan(TopCommandBarContainer, 2);
+            Grid.SetColumnSpan(SearchBox, 2);
+        }
+        else
+        {
+            SearchBox.Margin = new Thickness(0, -8, 10, 10);
+            TopCommandBarContainer.Margin = new Thickness(20, 0, 0, 10);
+            Grid.SetRow(TopCommandBarContainer, 0);
+            Grid.SetColumnSpan(SearchBox, 1);
+            Grid.SetColumn(TopCommandBarContainer, 2);
+        }
+    }
+
+    protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+    {
+        base.OnRenderSizeChanged(sizeInfo);
+        ResizeTabControl(sizeInfo.NewSize.Width);
+    }
+
+    private void OnDataGridSorting(object sender, DataGridSortingEventArgs e)
+    {
+        // The user may have set CanUserSortColumns to false. Since this event is fired irrespective of that setting, check that the column is sortable.
+        e.Handled = true;
+        var column = e.Column;
+
+        if (!column.CanUserSort) return;
+
+        // Toggle the sort direction if the column is alredy sorted. 
+        ListSortDirection? sortDirection = null;
+        var currentSortDirection = column.SortDirection;
+        if (currentSortDirection == null)
+            sortDirection = ListSortDirection.Ascending;
+        else if (currentSortDirection == ListSortDirection.Ascending)
+            sortDirection = ListSortDirection.Descending;
+
+        column.SortDirection = sortDirection;
+        ViewModel.Sort(column.SortMemberPath, sortDirection);
+    }
+
+    private void OnHeaderCheckBoxChecked(object sender, RoutedEventArgs e)
+    {
+        ViewModel.BatchSelectionUpdateCommand.Execute(true);
+    }
+
+    private void OnHeaderCheckBoxUnchecked(object sender, RoutedEventArgs e)
+    {
+        ViewModel.BatchSelectionUpdateCommand.Execute(false);
+    }
+}
