@@ -32,9 +32,9 @@ namespace CyneRix.Controls.Dialogs
 
         #region Getters
 
-        public static SizeToContent GetSizeToContent(DependencyObject obj) => (SizeToContent)obj.GetValue(SizeToContentProperty);
+        public static SizeToContent GetSizeToContent(this DependencyObject obj) => (SizeToContent)obj.GetValue(SizeToContentProperty);
 
-        public static bool GetCanResize(DependencyObject obj) => (bool)obj.GetValue(CanResizeProperty);
+        public static bool GetCanResize(this DependencyObject obj) => (bool)obj.GetValue(CanResizeProperty);
 
         /// <summary>
         /// Returns the first window that reports IsActive. If none is active, it falls back to

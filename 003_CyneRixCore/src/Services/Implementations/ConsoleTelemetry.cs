@@ -1,4 +1,5 @@
 using CyneRix.Core.Services.Interfaces;
+using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 
@@ -14,6 +15,15 @@ namespace CyneRix.Core.Services.Implementations
         public Task SendAsync(string eventName, Dictionary<string, string> properties)
         {
             return Task.CompletedTask;
+        }
+
+        public Task TrackExceptionAsync(Exception exception)
+        {
+            return Task.CompletedTask;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
