@@ -15,7 +15,7 @@ namespace CyneRix.ClientApp.Services.Implementations;
 
 public class Reminder : IReminder
 {
-    private const string TaskName = "Contoso Home Updater - Update Apps";
+    private const string TaskName = "RallaTix Home Updater - Update Apps";
 
     private readonly IRegistryManager registryManager;
     private readonly ISystemTaskScheduler taskScheduler;
@@ -85,7 +85,7 @@ public class Reminder : IReminder
             registryManager.SetIsShowReminder(args.ShowReminder);
             dialogService.ShowInfo(TranslationSource.Instance[".Dialogs_SchedulerReminder_TaskCreated_Title"],
                                    TranslationSource.Instance[".Dialogs_SchedulerReminder_TaskCreated_Message"]);
-            logger.LogInfo("Task Contoso Home Updater - Update Apps has been created from startup reminder popup.");
+            logger.LogInfo("Task RallaTix Home Updater - Update Apps has been created from startup reminder popup.");
             telemetry.ReportSchedulerTelemetry(TaskName, "Yes", "Reminder Popup", scheduler);
         }
         catch (Exception ex)

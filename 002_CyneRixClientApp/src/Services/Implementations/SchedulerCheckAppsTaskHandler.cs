@@ -97,7 +97,7 @@ public class SchedulerCheckAppsTaskHandler : ISchedulerCheckAppsTaskHandler
             .AddText(text: message)
             .AddText(text: TranslationSource.Instance[".Dialogs_Notification_OpenAction_Header"])
             .SetToastDuration(ToastDuration.Long)
-            .SetProtocolActivation(uriToLaunch: new Uri(uriString: "homeupdater://"))
+            .SetProtocolActivation(protocol: new Uri(uriString: "homeupdater://"))
             .Show(toast => { toast.ExpirationTime = expiration == 0 ? DateTimeOffset.MaxValue : DateTimeOffset.Now.AddMinutes(expiration); });
 
         return await Task.FromResult(false);

@@ -52,8 +52,8 @@ public class ZipBuilder : IZipBuilder
         EnsureBuilderInitialized();
         try
         {
-            var loggingSettings = settingsManager.GetLoggingSettings();
-            string folderPath = loggingSettings?.LogFilesLocation ?? string.Empty;
+            var technicalSettings = settingsManager.GetTechnicalSettings();
+            string folderPath = technicalSettings?.LogFilesLocation ?? string.Empty;
             if (Directory.Exists(folderPath))
             {
                 var logFiles = Directory.GetFiles(folderPath)
@@ -231,9 +231,9 @@ public class ZipBuilder : IZipBuilder
         {
             List<string> taskNames =
             [
-                "Northwind Labs Home Updater - Check Apps",
-                "Northwind Labs Home Updater - Update Apps",
-                "Northwind Labs Home Updater - Self Updater"
+                "RallaTix Home Updater - Check Apps",
+                "RallaTix Home Updater - Update Apps",
+                "RallaTix Home Updater - Self Updater"
             ];
             StringBuilder sb = new();
             foreach (string taskName in taskNames)
