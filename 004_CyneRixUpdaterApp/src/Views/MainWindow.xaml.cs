@@ -1,6 +1,5 @@
 using CyneRix.UpdaterApp.Common;
 using CyneRix.UpdaterApp.Services;
-using Prism.Ioc;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

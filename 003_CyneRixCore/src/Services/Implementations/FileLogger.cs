@@ -1,0 +1,48 @@
+/*
+ * Writes the program's log: every call appends one time-stamped line with its level to the file
+ * of the day (yyyy-MM-dd.log) in the log folder, %ProgramData%\Northwind Labs\Logs unless another
+ * folder is given.
+ */
+using CyneRix.Core.Services.Interfaces;
+
+namespace CyneRix.Core.Services.Implementations
+{
+    public class FileLogger : ILogger
+    {
+        private static readonly object sync = new object();
+        private readonly string folder;
+
+        public FileLogger()
+            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                "Northwind Labs", "Logs"))
+        {
+        }
+
+        public FileLogger(string folder)
+        {
+            this.folder = folder;
+        }
+
+        public void LogDebug(string message) => Write("DEBUG", message);
+
+        public void LogInfo(string message) => Write("INFO", message);
+
+        public void LogWarning(string message) => Write("WARNING", message);
+
+        public void LogError(string message, Exception exception = null) =>
+            Write("ERROR", exception == null ? message : message + Environment.NewLine + exception);
+
+        public void LogException(Exception exception) => Write("ERROR", exception.ToString());
+
+        private void Write(string level, string message)
+        {
+            var now = DateTime.Now;
+            lock (sync)
+            {
+                Directory.CreateDirectory(folder);
+                File.AppendAllText(Path.Combine(folder, $"{now:yyyy-MM-dd}.log"),
+                    $"{now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}{Environment.NewLine}");
+            }
+        }
+    }
+}

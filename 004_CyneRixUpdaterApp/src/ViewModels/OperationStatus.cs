@@ -1,0 +1,9 @@
+namespace CyneRix.UpdaterApp.ViewModels
+{
+    public enum OperationStatus
+    {
+        Initialize,
+        Downloading,
+        Updating
+    }
+}
