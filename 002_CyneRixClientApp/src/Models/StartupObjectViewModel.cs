@@ -35,7 +35,7 @@ public partial class StartupObjectViewModel : BindableBase
         RegistryPath = this.startupObject.RegistryPath;
         FileWithoutArgs = ParseFileName(this.startupObject.File);
 
-        OpenImageCommandLabel = this.Type == StartupObjectType.TaskSchedule
+        OpenImageCommandLabel = this.Type == StartupObjectType.Task
             ? "Open in Task Scheduler"
             : "Open in Registry Editor";
     }
@@ -150,7 +150,7 @@ public partial class StartupObjectViewModel : BindableBase
 
     public bool CanRemove
     {
-        get => this.startupObject is not null && this.startupObject.Type != StartupObjectType.StartupFolder;
+        get => this.startupObject is not null && this.startupObject.Type != StartupObjectType.Startup;
     }
 
     public void SetBusy()

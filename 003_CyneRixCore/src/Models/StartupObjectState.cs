@@ -1,0 +1,7 @@
+namespace CyneRix.Core.Models;
+
+public enum StartupObjectState
+{
+    Enabled,
+    Disabled
+}

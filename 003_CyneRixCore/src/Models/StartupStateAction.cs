@@ -1,0 +1,8 @@
+namespace CyneRix.Core.Models;
+
+public enum StartupStateAction
+{
+    Enable,
+    Disable,
+    Remove
+}
