@@ -78,7 +78,7 @@ public static class ModelExtension
                                                                 TechnicalSettings technicalSettings,
                                                                 DownloadSettings downloadSettings,
                                                                 Progress<(InstallationStatus status, ProgressArgs args)>? progressCallback,
-                                                                bool forceUpdate, bool singleOperation = false)
+                                                                bool forceUpdate = false, bool singleOperation = false)
     {
         if(app.IsPortable)
         {

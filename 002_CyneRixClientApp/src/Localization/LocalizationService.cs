@@ -77,7 +77,7 @@ namespace CyneRix.ClientApp.Localization
 
         private static void RegisterManagers()
         {
-            TranslationSource.Instance.AddResourceManager(Common.ResourceManager);
+            TranslationSource.Instance.AddResourceManager(Resources.Common.Common.ResourceManager);
             TranslationSource.Instance.AddResourceManager(ApplicationsView.ResourceManager);
             TranslationSource.Instance.AddResourceManager(Dialogs.ResourceManager);
             TranslationSource.Instance.AddResourceManager(Startup.ResourceManager);

@@ -184,7 +184,7 @@ public class TranslationSource : INotifyPropertyChanged
         // an underscore, so any key that starts with it maps to the startup table.
         if (key.StartsWith(".Common_"))
         {
-            return typeof(Common).FullName;
+            return typeof(Resources.Common.Common).FullName;
         }
         if (key.StartsWith(".AppsView_"))
         {

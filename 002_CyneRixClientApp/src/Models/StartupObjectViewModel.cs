@@ -14,6 +14,9 @@ public partial class StartupObjectViewModel : BindableBase
     private string startMode;
     private bool isSelected;
     private bool isBusy;
+    private StartupObject startupObject;
+    private StartupObjectType type;
+    private StartupObjectState state;
 
     public StartupObject StartupObject
     {

@@ -5,7 +5,6 @@
  */
 using CyneRix.ClientApp.Models;
 using CyneRix.ClientApp.Services.Interfaces;
-using CyneRix.Core.Pinning;
 using CyneRix.Core.Services.Interfaces;
 using CyneRix.Core.Settings;
 using Prism.Commands;

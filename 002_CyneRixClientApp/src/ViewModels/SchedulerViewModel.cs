@@ -1,6 +1,5 @@
 using CyneRix.ClientApp.Extensions;
 using CyneRix.ClientApp.Models;
-using CyneRix.ClientApp.Properties;
 using CyneRix.Core.Extensions;
 using CyneRix.Core.Models;
 using CyneRix.Core.Services.Interfaces;

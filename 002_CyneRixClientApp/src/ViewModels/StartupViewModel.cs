@@ -22,6 +22,7 @@ namespace CyneRix.ClientApp.ViewModels;
 
 public partial class StartupViewModel : BaseViewModel
 {
+    private readonly IStartupManager startupManager;
     private CollectionViewSource? itemsViewSource;
     private AutoNotifyCollection<StartupObjectViewModel>? startupItems;
     private string? filterQuery;

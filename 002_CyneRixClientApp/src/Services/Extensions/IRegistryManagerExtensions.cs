@@ -12,9 +12,9 @@ namespace CyneRix.ClientApp.Services.Extensions
     {
         public static Models.RegistryObject GetApplicationRegistryProperties(this IRegistryManager registryManager, ApplicationDto application)
         {
-            string skip = "Skip_" + (application.PmpcInternalName ?? application.Name);
-            string disableAutoCheck = "DisableAutoCheck_" + (application.PmpcInternalName ?? application.Name);
-            string skipInstall = "Manual_Install_" + (application.PmpcInternalName ?? application.Name);
+            string skip = "Skip_" + (application.VelverenInternalName ?? application.Name);
+            string disableAutoCheck = "DisableAutoCheck_" + (application.VelverenInternalName ?? application.Name);
+            string skipInstall = "Manual_Install_" + (application.VelverenInternalName ?? application.Name);
 
             return registryManager.GetRegistryObject(
                 new Models.RegistryQuery

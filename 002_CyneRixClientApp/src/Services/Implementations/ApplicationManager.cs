@@ -182,7 +182,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 					UninstallArgs = ((regApp?.IsPortable == true) ? ro.Get("AppPath") : ro.UninstallArgs),
 					IconFile = ro.Get("DisplayIcon", string.Empty),
 					IconUrl = regApp?.IconUrl ?? string.Empty,
-					VelverenName = (regApp?.VelverenInternalName ?? string.Empty),
+					PmpcName = (regApp?.VelverenInternalName ?? string.Empty),
 					IsPortable = (regApp?.IsPortable ?? false),
 					IsLibraryApplication = (regApp != null)
 				};

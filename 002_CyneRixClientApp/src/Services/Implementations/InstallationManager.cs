@@ -24,10 +24,10 @@ public partial class InstallationManager : IInstallationManager
     
     private static readonly IReadOnlyDictionary<string, ApplicationArgs> WhiteListAppsAndInstallationDelay = new Dictionary<string, ApplicationArgs>(StringComparer.OrdinalIgnoreCase)
     {
-        { "RustDesk", new ApplicationArgs(60, 1, silentNamePreffix: "", useShell: false, uiNamePrefix: "", useCmd: false) },
-        { "SumatraPDF", new ApplicationArgs(60, 2, silentNamePreffix: "", uiNamePrefix: "-install", useShell: true, useCmd: false) },
-        { "PotPlayer", new ApplicationArgs(0, 1, silentNamePreffix: "", uiNamePrefix: "", useShell: false, useCmd: true) },
-        { "Dashboard", new ApplicationArgs(90, 1, silentNamePreffix: "", uiNamePrefix: "", useShell: true, useCmd: false) },
+        { "RustDesk", new ApplicationArgs(60, 1, SilentNamePreffix: "", UseShell: false, UiNamePrefix: "", UseCmd: false) },
+        { "SumatraPDF", new ApplicationArgs(60, 2, SilentNamePreffix: "", UiNamePrefix: "-install", UseShell: true, UseCmd: false) },
+        { "PotPlayer", new ApplicationArgs(0, 1, SilentNamePreffix: "", UiNamePrefix: "", UseShell: false, UseCmd: true) },
+        { "Dashboard", new ApplicationArgs(90, 1, SilentNamePreffix: "", UiNamePrefix: "", UseShell: true, UseCmd: false) },
 
     };
 
@@ -45,6 +45,7 @@ public partial class InstallationManager : IInstallationManager
     private readonly ISettingsManager settingsManager;
     private readonly IInstallersCleaner installersCleaner;
     private readonly IAppsUnpacker appsUnpacker;
+    private readonly IOperationSystemService operationSystem;
     private readonly ILogger logger;
 
     public InstallationManager(

@@ -1,7 +1,6 @@
 /*
  * Defines one positional record that pairs an exit code with a message.
  */
-using CyneRix.Core.Helpers;
 using System.Windows;
 
 namespace CyneRix.ClientApp.Services.Implementations;
