@@ -41,7 +41,7 @@ namespace CyneRix.ClientApp.ViewModels
 
         public string ContributorsInfo => string.Join(", ", Contributors);
 
-        public string VersionDescription => string.Format(GetLocalized(nameof(Resources.AboutView.AboutView.AboutView_Version_LabelFormat)), Version);
+        public string VersionDescription => string.Format(GetLocalized(nameof(Resources.AboutView.About.AboutView_Version_LabelFormat)), Version);
 
         public string Copyrights => $"© {DateTime.Now.Year}, Northwind Labs, LLC. All Rights Reserved";
 
@@ -186,12 +186,12 @@ namespace CyneRix.ClientApp.ViewModels
                     throw new Exception("Unexpected error during exporting.");
                 }
 
-                dialogService.ShowInfo(GetLocalized(nameof(Resources.AboutView.AboutView.AboutView_ExportCompleted_Dialog_Title)), GetLocalized(nameof(Resources.AboutView.AboutView.AboutView_ExportCompleted_Dialog_Message)));
+                dialogService.ShowInfo(GetLocalized(nameof(Resources.AboutView.About.AboutView_ExportCompleted_Dialog_Title)), GetLocalized(nameof(Resources.AboutView.About.AboutView_ExportCompleted_Dialog_Message)));
             }
             catch (Exception ex)
             {
                 logger.LogError("Unable to export diagnostic ZIP", ex);
-                dialogService.ShowAlert(string.Format(GetLocalized(nameof(Resources.Errors.Errors.Errors_UnableToExportZipFile_MessageFormat)), ex.Message));
+                dialogService.ShowAlert(string.Format(GetLocalized(nameof(Resources.ErrorViews.Errors.Errors_UnableToExportZipFile_MessageFormat)), ex.Message));
             }
         }
 

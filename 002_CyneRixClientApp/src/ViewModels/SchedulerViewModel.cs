@@ -12,8 +12,8 @@ namespace CyneRix.ClientApp.ViewModels;
 
 public class SchedulerViewModel : BaseViewModel
 {
-    private const string TaskName = "Example Home Updater - Update Apps";
-    private const string NotificationTaskName = "Example Home Updater - Check Apps";
+    private const string TaskName = "RallaTix Home Updater - Update Apps";
+    private const string NotificationTaskName = "RallaTix Home Updater - Check Apps";
     private readonly ISystemTaskScheduler taskScheduler;
     private Core.Settings.Models.Scheduler? currentSchedulerConfiguration;
     private Core.Settings.Models.Scheduler? editingSchedulerConfiguration;
@@ -163,6 +163,11 @@ public class SchedulerViewModel : BaseViewModel
     private ICommand? useRecommendedNotificationSettingsCommand;
     public ICommand UseRecommendedNotificationSettingsCommand =>
         useRecommendedNotificationSettingsCommand ??= new DelegateCommand(OnUseRecommendedNotificationSettingsCommand, () => IsNotificationTaskEnabled);
+
+    public SchedulerViewModel(ISystemTaskScheduler taskScheduler)
+    {
+        this.taskScheduler = taskScheduler;
+    }
 
     protected override void OnLoad()
     {

@@ -58,8 +58,8 @@ public class SettingsAggregatorViewModel : BaseViewModel
     private const string ChannelProperty = "Channel";
     private const string Production = "Production";
     private const string Preview = "Preview";
-    private const string PROD_URL = "https://home-updates.example/public/HomeUpdater_Production_Updates.txt";
-    private const string BETA_URL = "https://home-updates.example/public/HomeUpdater_Preview_Updates.txt";
+    private const string PROD_URL = "https://updates.example/public/RallaTix_HomeUpdater_Production_Updates.txt";
+    private const string BETA_URL = "https://updates.example/public/RallaTix_HomeUpdater_Preview_Updates.txt";
     /// <summary>
     /// Filter string for the open and save file dialogs, so only .json files are offered.
     /// </summary>
@@ -726,7 +726,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
         // The dialog gets template.Copy() instead of the listed object, with an export flag taken
         // from Action == "Export"; the result comes back through OnUpdateCallback.
         var args = new EditTemplateArgs(template.Action == "Export", template.FilePath, template.Copy(), OnUpdateCallback);
-        _ = DialogService.Show<EditAppCatalogTemplateView>("Apps Edit", new KeyValuePair<string, object>("editTemplateArgs", args));
+        DialogService.Show<EditAppCatalogTemplateView>("Apps Edit", new KeyValuePair<string, object>("editTemplateArgs", args));
     }
 
     private void OnShowCommandLineOptionsCommandExecuted()
@@ -777,7 +777,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
             // The import dialog adds the template through OnAddTemplateCallback once the user
             // confirms.
             var args = new ImportArgs(filePath, info, OnAddTemplateCallback);
-            _ = DialogService.Show<ImportAppCatalogView>("Apps Import", new KeyValuePair<string, object>("importArgs", args));
+            DialogService.Show<ImportAppCatalogView>("Apps Import", new KeyValuePair<string, object>("importArgs", args));
         }
         catch (Exception ex)
         {
@@ -837,7 +837,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
             // The export dialog reports its resulting template through the same callback as
             // import, so an export is also stored as a template.
             var args = new ExportArgs(OnAddTemplateCallback);
-            _ = DialogService.Show<ExportAppCatalogView>("Apps Export", new KeyValuePair<string, object>("exportArgs", args));
+            DialogService.Show<ExportAppCatalogView>("Apps Export", new KeyValuePair<string, object>("exportArgs", args));
         }
         catch (Exception ex)
         {
