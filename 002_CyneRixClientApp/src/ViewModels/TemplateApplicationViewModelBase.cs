@@ -6,7 +6,7 @@ namespace CyneRix.ClientApp.ViewModels
     {
         private bool? isSelected;
 
-        public virtual bool? IsSelected
+        public new virtual bool? IsSelected
         {
             get => isSelected;
             set => SetProperty(ref isSelected, value, () =>
