@@ -696,7 +696,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
                 Version = application?.Version ?? app.Version,
                 Category = application?.Category ?? "Other",
                 Status = (InstallationStatus)(application?.Status ?? InstallationStatus.Unknown),
-                IsSelected = application?.Status == InstallationStatus.Unknown ? true : null,
+                IsSelected = application?.Status is InstallationStatus.NotInstalled or InstallationStatus.Failed ? true : null,
                 AppModel = application?.AppModel,
                 IsInstalled = application?.Status == InstallationStatus.Installed,
                 IsPortable = app.IsPortable,
