@@ -223,7 +223,6 @@ namespace CyneRix.ClientApp
             containerRegistry.RegisterSingleton<ISchedulerTaskHandler, SchedulerTaskHandler>();
             containerRegistry.RegisterSingleton<ISchedulerUpdateTaskHandler, SchedulerUpdateTaskHandler>();
             containerRegistry.RegisterSingleton<ISchedulerCheckAppsTaskHandler, SchedulerCheckAppsTaskHandler>();
-            containerRegistry.RegisterSingleton<ISecurityManager, SecurityManager>();
             containerRegistry.Register<IApplicationService, ApplicationService>();
             // The configuration built above is registered as a fixed instance, so every consumer
             // reads the same values.
