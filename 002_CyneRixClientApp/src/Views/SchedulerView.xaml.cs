@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace CyneRix.ClientApp.Views;
+
+/// <summary>
+/// Interaction logic for SchedulerView.xaml
+/// </summary>
+public partial class SchedulerView : UserControl
+{
+    public SchedulerView()
+    {
+        InitializeComponent();
+    }
+}
