@@ -23,9 +23,10 @@ namespace CyneRix.ClientApp.Extensions
 				((DelegateCommand<object>)command).RaiseCanExecuteChanged();
 			}
 
-			if (command is Helper.RelayCommand<object>)
+			// A RelayCommand of any parameter type rechecks through WPF's requery.
+			if (command?.GetType() is { IsGenericType: true } type && type.GetGenericTypeDefinition() == typeof(Helper.RelayCommand<>))
 			{
-				((Helper.RelayCommand<object>)command).RaiseCanExecuteChanged();
+				CommandManager.InvalidateRequerySuggested();
 			}
 		}
 	}
