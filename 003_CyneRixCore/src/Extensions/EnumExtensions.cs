@@ -1,0 +1,16 @@
+using System.ComponentModel;
+using System.Reflection;
+
+namespace CyneRix.Core.Extensions;
+
+public static class EnumExtensions
+{
+    /// <summary>
+    /// The member's [Description] text, or its name when it has none.
+    /// </summary>
+    public static string GetEnumDescription(this Enum value)
+    {
+        var name = value.ToString();
+        return value.GetType().GetField(name)?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? name;
+    }
+}
