@@ -99,7 +99,7 @@ namespace CyneRix.ClientApp.ViewModels
 
         private void OnRequestFeatureCommandExecuted()
         {
-            InternalExecuteAsCommand("https://links.example/home-updater-request-feature ");
+            InternalExecuteAsCommand("https://links.example/home-updater-request-feature");
         }
 
         private void OnRequestAppVoteCommandExecuted()
