@@ -4,6 +4,7 @@
  * folder is given.
  */
 using CyneRix.Core.Services.Interfaces;
+using CyneRix.Core.Settings;
 
 namespace CyneRix.Core.Services.Implementations
 {
@@ -15,6 +16,11 @@ namespace CyneRix.Core.Services.Implementations
         public FileLogger()
             : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                 "Northwind Labs", "Logs"))
+        {
+        }
+
+        public FileLogger(ISettingsManager settingsManager)
+            : this(settingsManager.GetTechnicalSettings().LogFilesLocation)
         {
         }
 
