@@ -35,6 +35,11 @@ public partial class StartupView : UserControl
         comboBox.IsDropDownOpen = false;
     }
 
+    private void OnFiltersChanged(object sender, EventArgs e)
+    {
+        ViewModel.FilterCommand.Execute(null);
+    }
+
     private void ResizeTabControl(double currentWindowWidth)
     {
         if (currentWindowWidth < 1100)

@@ -25,6 +25,11 @@ public partial class UninstallerView: UserControl
 
     private UninstallerViewModel ViewModel => DataContext as UninstallerViewModel;
 
+    private void OnFiltersChanged(object sender, EventArgs e)
+    {
+        ViewModel.FilterCommand.Execute(null);
+    }
+
     private void ResizeTabControl(double currentWindowWidth)
     {
         if (currentWindowWidth < 1500)
