@@ -38,6 +38,7 @@ namespace CyneRix.ClientApp.ViewModels
         public string UninstallPath { get; set; }
         public string InstallLocation { get; set; }
         public string AssociatedRegistryKey { get; set; }
+        public string AboutUrl { get; set; }
 
         public Status Status
         {
