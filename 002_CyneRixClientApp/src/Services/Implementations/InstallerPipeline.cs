@@ -94,6 +94,10 @@ namespace CyneRix.ClientApp.Services.Implementations
                             args.Progress.Report((InstallationStatus.Pending, ProgressArgs.Empty()));
                             installQueue.Writer.TryWrite(args);
                         }
+                        else
+                        {
+                            args.OnCompleted?.Invoke();
+                        }
                     }
                 }
                 catch (OperationCanceledException)
