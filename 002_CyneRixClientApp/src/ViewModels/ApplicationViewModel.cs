@@ -70,8 +70,8 @@ public class ApplicationViewModel : BaseViewModel
         EventAggregator.GetEvent<ApplicationDownloaded>().Subscribe(OnApplicationDownloaded);
         EventAggregator.GetEvent<ApplicationRemoved>().Subscribe(OnApplicationRemoved);
         EventAggregator.GetEvent<ProgressChanged>().Subscribe(OnProgressChanged);
-        EventAggregator.GetEvent<SettingsChanged>().Subscribe(_ => RefreshApps());
-        EventAggregator.GetEvent<ImportCompleted>().Subscribe(_ => RefreshApps());
+        EventAggregator.GetEvent<SettingsChanged>().Subscribe(_ => RefreshInstalledApps());
+        EventAggregator.GetEvent<ImportCompleted>().Subscribe(_ => RefreshInstalledApps());
         EventAggregator.GetEvent<LocalizationChanged>().Subscribe(OnLocalizationChanged);
 
         // Applies the stored LayoutMode through its setter.
@@ -208,7 +208,7 @@ public class ApplicationViewModel : BaseViewModel
     private void OnApplicationInstalled(LibraryApplicationViewModel app)
     {
         applicationManager.HandleAppInstall(app.AppModel);
-        RefreshApps();
+        RefreshInstalledApps();
     }
 
     private void OnApplicationDownloaded(ApplicationDownloaded args)
@@ -216,14 +216,14 @@ public class ApplicationViewModel : BaseViewModel
         if (args.App is LibraryApplicationViewModel app)
         {
             applicationManager.HandleAppDownload(app.AppModel, args);
-            RefreshApps();
+            RefreshInstalledApps();
         }
     }
 
     private void OnApplicationRemoved(ApplicationRemoved args)
     {
         applicationManager.HandleAppUninstall(args.RemovedApps.ToArray());
-        RefreshApps();
+        RefreshInstalledApps();
     }
 
     private void OnProgressChanged(ProgressChanged args)
@@ -290,7 +290,8 @@ public class ApplicationViewModel : BaseViewModel
 
             Sidebar.SidebarInfo.DefinitionDate = metadata.VersionDate;
             Sidebar.SidebarInfo.WorkstationInfo ??= await Task.Run(() => WorkstationInfo.GetInfo());
-            RefreshApps();
+            LibraryTab.Update(applicationManager.GetApps(AppLibraryKey));
+            RefreshInstalledApps();
         }
         catch (Exception e)
         {
@@ -303,10 +304,14 @@ public class ApplicationViewModel : BaseViewModel
         }
     }
 
-    private void RefreshApps()
+    /// <summary>
+    /// Installs, downloads and removals change the rows of "My Apps" only; the library rows keep
+    /// their objects and show their new status themselves.
+    /// </summary>
+    private void RefreshInstalledApps()
     {
         InstalledTab.Update(applicationManager.GetApps(MyAppsKey));
-        LibraryTab.Update(applicationManager.GetApps(AppLibraryKey));
+        LibraryTab.InvalidateCommands();
         UpdateSummary();
 
         // Set anew so that CommandButtonBehavior listens to the rows just handed over.

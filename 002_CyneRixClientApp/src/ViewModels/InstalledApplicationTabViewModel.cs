@@ -277,6 +277,8 @@ public class InstalledApplicationTabViewModel : TabViewModelBase
                 return;
             }
 
+            // The row is marked up to date before the event, so listeners count it as updated.
+            NotifyOnComplete(app, p.status);
             EventAggregator.GetEvent<ProgressChanged>().Publish(new()
             {
                 AppName = app.Name,
@@ -284,7 +286,6 @@ public class InstalledApplicationTabViewModel : TabViewModelBase
                 LayoutMode = LayoutMode,
                 Status = p.status,
             });
-            NotifyOnComplete(app, p.status);
         });
     }
 
