@@ -152,7 +152,10 @@ public class ApplicationViewModel : BaseViewModel
             .Select(app => InstalledTab.GetApp<InstalledApplicationViewModel>(app.Name))
             .Where(app => app != null)
             .ToList();
-        await InstalledTab.UninstallApplicationAsync(apps);
+        if (apps.Count > 0)
+        {
+            await InstalledTab.UninstallApplicationAsync(apps);
+        }
     }
 
     private async void OnRescanCommandExecuted()
