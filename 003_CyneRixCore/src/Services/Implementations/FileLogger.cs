@@ -1,10 +1,12 @@
 /*
  * Writes the program's log: every call appends one time-stamped line with its level to the file
  * of the day (yyyy-MM-dd.log) in the log folder, %ProgramData%\Northwind Labs\Logs unless another
- * folder is given.
+ * folder is given. Given the settings manager, it writes to the technical settings' log folder and
+ * starts each message with the machine or user name that their log prefix asks for.
  */
 using CyneRix.Core.Services.Interfaces;
 using CyneRix.Core.Settings;
+using CyneRix.Core.Settings.Models;
 
 namespace CyneRix.Core.Services.Implementations
 {
@@ -12,6 +14,7 @@ namespace CyneRix.Core.Services.Implementations
     {
         private static readonly object sync = new object();
         private readonly string folder;
+        private readonly string prefix = string.Empty;
 
         public FileLogger()
             : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
@@ -22,6 +25,12 @@ namespace CyneRix.Core.Services.Implementations
         public FileLogger(ISettingsManager settingsManager)
             : this(settingsManager.GetTechnicalSettings().LogFilesLocation)
         {
+            prefix = settingsManager.GetTechnicalSettings().MachineLogPrefix switch
+            {
+                LogPrefix.MachineName => Environment.MachineName + " ",
+                LogPrefix.UserName => Environment.UserName + " ",
+                _ => string.Empty
+            };
         }
 
         public FileLogger(string folder)
@@ -47,7 +56,7 @@ namespace CyneRix.Core.Services.Implementations
             {
                 Directory.CreateDirectory(folder);
                 File.AppendAllText(Path.Combine(folder, $"{now:yyyy-MM-dd}.log"),
-                    $"{now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}{Environment.NewLine}");
+                    $"{now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {prefix}{message}{Environment.NewLine}");
             }
         }
     }
