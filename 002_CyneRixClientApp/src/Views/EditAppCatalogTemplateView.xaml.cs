@@ -30,4 +30,13 @@ public partial class EditAppCatalogTemplateView : UserControl, IDialogView
 
     public event EventHandler<EventArgs> OnClose;
     public void Close() => OnClose?.Invoke(this, EventArgs.Empty);
+
+    private void OnFiltersChanged(object sender, EventArgs e)
+    {
+        var command = ((EditAppCatalogTemplateViewModel)DataContext).ApplyFiltersCommand;
+        if (command.CanExecute(null))
+        {
+            command.Execute(null);
+        }
+    }
 }

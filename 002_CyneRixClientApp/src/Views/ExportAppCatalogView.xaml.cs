@@ -24,4 +24,13 @@ public partial class ExportAppCatalogView : UserControl, IDialogView
 
     public event EventHandler<EventArgs> OnClose;
     public void Close() => OnClose?.Invoke(this, EventArgs.Empty);
+
+    private void OnFiltersChanged(object sender, EventArgs e)
+    {
+        var command = ((ExportAppCatalogViewModel)DataContext).ApplyFiltersCommand;
+        if (command.CanExecute(null))
+        {
+            command.Execute(null);
+        }
+    }
 }
