@@ -13,7 +13,7 @@ public class FileLoggerTests
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
         var settings = ZipBuilderTests.Fake.Of<ISettingsManager>(("GetTechnicalSettings",
-            _ => new TechnicalSettings { LogFilesLocation = folder, MachineLogPrefix = LogPrefix.MachineName }));
+            _ => new TechnicalSettings { LogFilesLocation = folder, MachineLogPrefix = LogPrefix.Prefix }));
 
         new FileLogger(settings).LogError("Install failed", new InvalidOperationException("disk full"));
 

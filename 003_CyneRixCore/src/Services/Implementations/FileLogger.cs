@@ -2,7 +2,7 @@
  * Writes the program's log: every call appends one time-stamped line with its level to the file
  * of the day (yyyy-MM-dd.log) in the log folder, %ProgramData%\Northwind Labs\Logs unless another
  * folder is given. Given the settings manager, it writes to the technical settings' log folder and
- * starts each message with the machine or user name that their log prefix asks for.
+ * puts the machine name before or after each message as their log prefix asks.
  */
 using CyneRix.Core.Services.Interfaces;
 using CyneRix.Core.Settings;
@@ -14,7 +14,7 @@ namespace CyneRix.Core.Services.Implementations
     {
         private static readonly object sync = new object();
         private readonly string folder;
-        private readonly string prefix = string.Empty;
+        private readonly LogPrefix machineName;
 
         public FileLogger()
             : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
@@ -25,12 +25,7 @@ namespace CyneRix.Core.Services.Implementations
         public FileLogger(ISettingsManager settingsManager)
             : this(settingsManager.GetTechnicalSettings().LogFilesLocation)
         {
-            prefix = settingsManager.GetTechnicalSettings().MachineLogPrefix switch
-            {
-                LogPrefix.MachineName => Environment.MachineName + " ",
-                LogPrefix.UserName => Environment.UserName + " ",
-                _ => string.Empty
-            };
+            machineName = settingsManager.GetTechnicalSettings().MachineLogPrefix;
         }
 
         public FileLogger(string folder)
@@ -52,11 +47,17 @@ namespace CyneRix.Core.Services.Implementations
         private void Write(string level, string message)
         {
             var now = DateTime.Now;
+            message = machineName switch
+            {
+                LogPrefix.Prefix => $"{Environment.MachineName} {message}",
+                LogPrefix.Suffix => $"{message} {Environment.MachineName}",
+                _ => message
+            };
             lock (sync)
             {
                 Directory.CreateDirectory(folder);
                 File.AppendAllText(Path.Combine(folder, $"{now:yyyy-MM-dd}.log"),
-                    $"{now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {prefix}{message}{Environment.NewLine}");
+                    $"{now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}{Environment.NewLine}");
             }
         }
     }

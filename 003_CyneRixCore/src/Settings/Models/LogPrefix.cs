@@ -1,11 +1,11 @@
 namespace CyneRix.Core.Settings.Models;
 
 /// <summary>
-/// What the technical settings put in front of log lines to tell machines apart.
+/// Where the technical settings put the machine name in log lines, to tell machines apart.
 /// </summary>
 public enum LogPrefix
 {
-    None,
-    MachineName,
-    UserName
+    Disabled,
+    Prefix,
+    Suffix
 }
