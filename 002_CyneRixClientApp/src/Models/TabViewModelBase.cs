@@ -3,23 +3,32 @@
  * AppsViewSource over them with the given sorting and grouping; the view lists AppsViewSource.View.
  * ApplyAppsFilter (and setting SearchQuery) re-filters that view: OnFilter hides hidden rows, rows
  * whose name does not contain the search text, and rows outside the active type and category
- * filters. UpdateTotalAppsCount counts the rows left. Apps that finished an operation are collected
+ * filters. Update also builds Filters, the options of the view's filter box (All / non-portable /
+ * portable, ARM when the tab has ARM apps, and the tab's categories), keeping the state of options
+ * that were there before; FilterCommand applies them with the search text. UpdateTotalAppsCount
+ * counts the rows left, which SearchWatermark shows. Apps that finished an operation are collected
  * in ProcessedApps and reported to telemetry by SendTelemetryForProcessedApps.
  */
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Data;
+using System.Windows.Input;
 using CyneRix.ClientApp.ViewModels;
+using Prism.Commands;
 
 namespace CyneRix.ClientApp.Models;
 
 public abstract class TabViewModelBase : BaseViewModel
 {
+    private const string AllAppsFilter = "All Apps";
     private const string ArmAppsFilter = "ARM-based Apps";
     private const string PortableAppsFilter = "Portable Apps";
     private const string NonPortableAppsFilter = "Non-portable Apps";
 
     private List<ApplicationViewModelBase> apps = [];
     private List<FilterOption> activeFilters = [];
+    private ObservableCollection<FilterOption> filters;
+    private ICommand filterCommand;
     private CollectionViewSource appsViewSource;
     private string searchQuery;
     private LayoutMode layoutMode;
@@ -43,6 +52,19 @@ public abstract class TabViewModelBase : BaseViewModel
     }
 
     public IEnumerable<FilterOption> ActiveFilters => activeFilters;
+
+    public ObservableCollection<FilterOption> Filters
+    {
+        get => filters;
+        private set => SetProperty(ref filters, value);
+    }
+
+    /// <summary>
+    /// Run by the view when its filter box reports changed options.
+    /// </summary>
+    public ICommand FilterCommand => filterCommand ??= new DelegateCommand(() => ApplyAppsFilter(SearchQuery, Filters));
+
+    public string SearchWatermark => string.Format(GetLocalized("AppsView_SearchBox_WtermarkFormat"), TotalAppsCount);
 
     public List<SortDescription> SortDescriptors { get; set; }
 
@@ -79,7 +101,7 @@ public abstract class TabViewModelBase : BaseViewModel
     public int TotalAppsCount
     {
         get => totalAppsCount;
-        private set => SetProperty(ref totalAppsCount, value);
+        private set => SetProperty(ref totalAppsCount, value, () => RaisePropertyChanged(nameof(SearchWatermark)));
     }
 
     public abstract List<T> GetApps<T>() where T : ApplicationViewModelBase;
@@ -116,6 +138,7 @@ public abstract class TabViewModelBase : BaseViewModel
         }
 
         apps = applications.ToList();
+        UpdateFilters();
         var viewSource = new CollectionViewSource { Source = apps };
         sortDescriptions?.ForEach(viewSource.SortDescriptions.Add);
         groupDescriptions?.ForEach(viewSource.GroupDescriptions.Add);
@@ -138,6 +161,44 @@ public abstract class TabViewModelBase : BaseViewModel
 
         AppsViewSource?.View?.Refresh();
         UpdateTotalAppsCount();
+    }
+
+    /// <summary>
+    /// Rebuilds the filter options for the current rows. An option that was there before keeps
+    /// its state; new ones start as "All Apps" and every category active, so nothing is hidden.
+    /// The active options become the filters of the new view.
+    /// </summary>
+    private void UpdateFilters()
+    {
+        var options = new List<FilterOption>
+        {
+            new() { Type = FilterType.Type, Option = AllAppsFilter },
+            new() { Type = FilterType.Type, Option = NonPortableAppsFilter },
+            new() { Type = FilterType.Type, Option = PortableAppsFilter }
+        };
+        if (apps.Any(app => app.IsArmApp))
+        {
+            options.Add(new() { Type = FilterType.Type, Option = ArmAppsFilter });
+        }
+
+        options.AddRange(apps.Select(app => app.Category).Distinct().OrderBy(category => category)
+            .Select(category => new FilterOption { Type = FilterType.Category, Option = category }));
+
+        foreach (var option in options)
+        {
+            var previous = Filters?.FirstOrDefault(f => f.Type == option.Type && f.Option == option.Option);
+            option.IsActive = previous?.IsActive ?? (option.Type == FilterType.Category || option.Option == AllAppsFilter);
+        }
+
+        // The ARM option goes away with the last ARM app; "All Apps" then takes its place.
+        if (!options.Any(f => f.Type == FilterType.Type && f.IsActive == true))
+        {
+            options[0].IsActive = true;
+        }
+
+        Filters = new ObservableCollection<FilterOption>(options);
+        activeFilters = options.Where(f => f.IsActive == true).ToList();
+        RaisePropertyChanged(nameof(ActiveFilters));
     }
 
     public void UpdateTotalAppsCount()

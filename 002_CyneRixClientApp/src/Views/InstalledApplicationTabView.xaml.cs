@@ -14,6 +14,10 @@ namespace CyneRix.ClientApp.Views {
             InitializeComponent();
         }
 
+        private void OnFiltersChanged(object sender, EventArgs e) {
+            ViewModel.FilterCommand.Execute(null);
+        }
+
         private void OnToggleUpdateClick(object sender, RoutedEventArgs e) {
             if (!(sender is Button button) || !(button.DataContext is InstalledApplicationViewModel application)) {
                 return;

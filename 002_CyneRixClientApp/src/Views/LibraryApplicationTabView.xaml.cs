@@ -26,6 +26,10 @@ namespace CyneRix.ClientApp.Views {
             };
         }
 
+        private void OnFiltersChanged(object sender, EventArgs e) {
+            ViewModel.FilterCommand.Execute(null);
+        }
+
         private void OnInstallClick(object sender, RoutedEventArgs e) {
             if (!(sender is Button button) || !(button.DataContext is LibraryApplicationViewModel application)) {
                 return;
