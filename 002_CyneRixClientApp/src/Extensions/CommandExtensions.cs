@@ -18,9 +18,10 @@ namespace CyneRix.ClientApp.Extensions
 				((DelegateCommand)command).RaiseCanExecuteChanged();
 			}
 			
-			if (command is DelegateCommand<object>)
+			// A DelegateCommand<T> of any parameter type (e.g. the rows' commands) rechecks too.
+			if (command is DelegateCommandBase and not DelegateCommand)
 			{
-				((DelegateCommand<object>)command).RaiseCanExecuteChanged();
+				((DelegateCommandBase)command).RaiseCanExecuteChanged();
 			}
 
 			// A RelayCommand of any parameter type rechecks through WPF's requery.

@@ -161,9 +161,10 @@ namespace CyneRix.ClientApp.ViewModels
 
         private void OnExportDiagnosticZipCommandExecuted()
         {
+            string result = null;
             try
             {
-                var result = dialogService.ShowSaveDialog($"HomeUpdater-{DateTime.Now:yyyyMMdd_HHmmss}.zip", "ZIP file (*.zip)|*.zip");
+                result = dialogService.ShowSaveDialog($"HomeUpdater-{DateTime.Now:yyyyMMdd_HHmmss}.zip", "ZIP file (*.zip)|*.zip");
 
                 if (string.IsNullOrEmpty(result))
                 {
@@ -191,7 +192,7 @@ namespace CyneRix.ClientApp.ViewModels
             catch (Exception ex)
             {
                 logger.LogError("Unable to export diagnostic ZIP", ex);
-                dialogService.ShowAlert(string.Format(GetLocalized(nameof(Resources.ErrorViews.Errors.Errors_UnableToExportZipFile_MessageFormat)), ex.Message));
+                dialogService.ShowAlert(string.Format(GetLocalized(nameof(Resources.ErrorViews.Errors.Errors_UnableToExportZipFile_MessageFormat)), result, ex.Message));
             }
         }
 

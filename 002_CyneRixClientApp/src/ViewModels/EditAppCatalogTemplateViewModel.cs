@@ -152,10 +152,10 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         {
             if (SelectedAppsCount > 0)
             {
-                return string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), SelectedAppsCount);
+                return string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), SelectedAppsCount, TotalAppsCount);
             }
 
-            return string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), "-");
+            return string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), "-", TotalAppsCount);
         }
     }
 
@@ -350,7 +350,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         }
         catch (Exception e)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToSaveTemplate_MessageFormat"), e.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToSaveTemplate_MessageFormat"), EditTemplateArgs.AppCatalogTemplate.Id, e.Message));
         }
     }
 

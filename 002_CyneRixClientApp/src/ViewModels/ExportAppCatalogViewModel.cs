@@ -83,7 +83,7 @@ namespace CyneRix.ClientApp.ViewModels
         /// </summary>
         public int? SelectedAppsCount => AppsViewSource?.View?.OfType<ExportApplicationViewModel>()?.Where(app => app.IsSelected.GetValueOrDefault())?.Count();
 
-        public string SelectionLabel => SelectedAppsCount > 0 ? string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), SelectedAppsCount) : string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), "-");
+        public string SelectionLabel => SelectedAppsCount > 0 ? string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), SelectedAppsCount, TotalAppsCount) : string.Format(GetLocalized("Dialogs_SelectionLabel_Format"), "-", TotalAppsCount);
 
         public string SearchWatermark => string.Format(GetLocalized("Dialogs_SearchBox_WatermarkFormat"), TotalAppsCount);
 

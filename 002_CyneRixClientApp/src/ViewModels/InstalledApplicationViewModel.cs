@@ -178,7 +178,10 @@ namespace CyneRix.ClientApp.ViewModels
                     ? GetLocalized(nameof(Resources.ApplicationsView.ApplicationsView.AppsView_Progress_CompactDownloadingFormat))
                     : GetLocalized(nameof(Resources.ApplicationsView.ApplicationsView.AppsView_Progress_DownloadingFormat));
 
-                SetDisplayProgress(string.Format(format, args.Progress?.ToString("F1")));
+                // "{0}/{1}" in the compact layout, "[{0}] ... {1}/{2} at {3}" otherwise.
+                SetDisplayProgress(mode == LayoutMode.Compact
+                    ? string.Format(format, args.Progress?.ToString("F1"), 100)
+                    : string.Format(format, Name, args.Progress?.ToString("F1"), 100, args.FormattedDownloadedMb));
             }
             else
             {

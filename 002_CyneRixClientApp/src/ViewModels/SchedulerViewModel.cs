@@ -274,7 +274,7 @@ public class SchedulerViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToUpdateTask_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToUpdateTask_MessageFormat"), TaskName, ex.Message));
             Logger.LogException(ex);
         }
         finally
@@ -311,7 +311,7 @@ public class SchedulerViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToRemoveTask_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToRemoveTask_MessageFormat"), TaskName, ex.Message));
             Logger.LogException(ex);
         }
         finally
@@ -355,7 +355,7 @@ public class SchedulerViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), newTask.Name, ex.Message));
             Logger.LogException(ex);
         }
         finally

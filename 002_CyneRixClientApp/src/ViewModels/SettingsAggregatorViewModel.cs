@@ -841,17 +841,18 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportAppCatalog_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportAppCatalog_MessageFormat"), string.Empty, ex.Message));
         }
     }
 
     private void OnExportAppSettingsCommandExecuted()
     {
+        string filePath = null;
         try
         {
             // Offers a default name built from today's date in yyyy-MM-dd form; an empty result
             // means the dialog was cancelled.
-            var filePath = DialogService.ShowSaveDialog($"Home-Updater-App-Settings-{DateTime.Now:yyyy-MM-dd}.json", JsonExtension);
+            filePath = DialogService.ShowSaveDialog($"Home-Updater-App-Settings-{DateTime.Now:yyyy-MM-dd}.json", JsonExtension);
             if (string.IsNullOrEmpty(filePath))
             {
                 return;
@@ -872,15 +873,16 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportSettings_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportSettings_MessageFormat"), filePath, ex.Message));
         }
     }
 
     private void OnImportAppSettingsCommandExecuted()
     {
+        string filePath = null;
         try
         {
-            var filePath = DialogService.ShowFileDialog(JsonExtension);
+            filePath = DialogService.ShowFileDialog(JsonExtension);
             if (!File.Exists(filePath))
             {
                 return;
@@ -910,7 +912,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToImportSettings_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToImportSettings_MessageFormat"), filePath, ex.Message));
         }
     }
 
@@ -996,7 +998,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
             }
             catch (Exception ex)
             {
-                DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), ex.Message));
+                DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), TaskName, ex.Message));
                 Logger.LogException(ex);
             }
         }
@@ -1017,7 +1019,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), "RallaTix Home Updater - Check Apps", ex.Message));
             Logger.LogException(ex);
         }
     }

@@ -187,12 +187,13 @@ namespace CyneRix.ClientApp.ViewModels
 
         private void OnExportCsvCommandExecuted()
         {
+            string saveFile = null;
             try
             {
                 // Uses the filtered and sorted view, so the export holds exactly the rows on
                 // screen, in their order.
                 var apps = UninstallAppsViewSource.View?.OfType<UninstallApplicationModel>() ??  Array.Empty<UninstallApplicationModel>();
-                var saveFile = dialogService.ShowSaveDialog(string.Empty, CsvExtension, null);
+                saveFile = dialogService.ShowSaveDialog(string.Empty, CsvExtension, null);
 
                 // A cancelled dialog returns an empty path and ends the export with nothing
                 // written or shown.
@@ -235,7 +236,7 @@ namespace CyneRix.ClientApp.ViewModels
                 // Any failure, such as a locked or denied path, is logged and then shown with the
                 // exception message; nothing is retried.
                 Logger.LogError("Unable to export CSV file", ex);
-                dialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportCsv_MessageFormat"), ex.Message));
+                dialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportCsv_MessageFormat"), saveFile, ex.Message));
             }
         }
 

@@ -3,11 +3,11 @@ namespace CyneRix.Core.Models;
 /// <summary>
 /// An app catalog exported to or imported from FilePath, kept in the template settings. Action is
 /// "Export" for exported catalogs; Copy gives an editable copy with the same Id and its own
-/// application list.
+/// application list. A new template gets its own Id, by which an edited copy replaces it.
 /// </summary>
 public class AppCatalogTemplate
 {
-    public Guid Id { get; set; }
+    public Guid Id { get; set; } = Guid.NewGuid();
 
     public string Name { get; set; }
 

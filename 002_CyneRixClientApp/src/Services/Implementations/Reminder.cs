@@ -90,7 +90,7 @@ public class Reminder : IReminder
         }
         catch (Exception ex)
         {
-            dialogService.ShowAlert(string.Format(TranslationSource.Instance[".Errors_FailedToCreateTask_MessageFormat"], ex.Message));
+            dialogService.ShowAlert(string.Format(TranslationSource.Instance[".Errors_FailedToCreateTask_MessageFormat"], TaskName, ex.Message));
             logger.LogException(ex);
         }
     }

@@ -58,7 +58,7 @@ public class SchedulerCheckAppsTaskHandler : ISchedulerCheckAppsTaskHandler
             }
 
             var outdatedAppsMessage = outdatedApps.Count() == 1
-                ? TranslationSource.Instance[".Dialogs_Notification_SingleAppMessage"]
+                ? string.Format(TranslationSource.Instance[".Dialogs_Notification_SingleAppMessage"], outdatedApps.First().Name)
                 : string.Format(format: TranslationSource.Instance[".Dialogs_Notification_MultipleAppsMessage_Format"], arg0: outdatedApps.Count());
 
             logger.LogInfo(message: $"Notify user about {outdatedApps.Count()} outdated app(s).");

@@ -41,9 +41,9 @@ public class ImportApplicationViewModel  : TemplateApplicationViewModelBase
         if (GetDownloadProgressStyle() is DownloadProgressStyle.Indeterminate)
         {
             var message = GetLocalized("AppsView_Progress_DownloadingFormat");
-            // The percentage is shown with one decimal, e.g. 42.37 becomes "42.4"; a null Progress
-            // formats as empty text.
-            SetDisplayProgress(string.Format(message, progress.Progress?.ToString("F1")));
+            // "Downloading [name] 2 of 3: 42.4/100 at 3.1 MB": the percentage is shown with one
+            // decimal, e.g. 42.37 becomes "42.4"; a null Progress formats as empty text.
+            SetDisplayProgress(string.Format(message, Name, progress.Progress?.ToString("F1"), 100, progress.FormattedDownloadedMb));
         }
         else
         {

@@ -34,11 +34,14 @@ public class LibraryApplicationViewModel : ApplicationViewModelBase
 
         if (GetDownloadProgressStyle() is DownloadProgressStyle.Indeterminate)
         {
-            // Compact layout uses its own format string; both formats get the progress with one
-            // decimal.
+            // Compact layout uses its own format string ("{0}/{1}"); the full one names the app and
+            // adds the downloaded amount ("[{0}] ... {1}/{2} at {3}"). Both show the percentage of 100
+            // with one decimal.
             string message = mode is LayoutMode.Compact ? GetLocalized("AppsView_Progress_CompactDownloadingFormat") 
                 : GetLocalized("AppsView_Progress_DownloadingFormat");
-            SetDisplayProgress(string.Format(message, args.Progress?.ToString("F1")));
+            SetDisplayProgress(mode is LayoutMode.Compact
+                ? string.Format(message, args.Progress?.ToString("F1"), 100)
+                : string.Format(message, Name, args.Progress?.ToString("F1"), 100, args.FormattedDownloadedMb));
         }
         else
         {
