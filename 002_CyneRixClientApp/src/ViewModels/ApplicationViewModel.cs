@@ -223,10 +223,12 @@ public class ApplicationViewModel : BaseViewModel
         }
     }
 
-    private void OnApplicationRemoved(ApplicationRemoved args)
+    private async void OnApplicationRemoved(ApplicationRemoved args)
     {
         applicationManager.HandleAppUninstall(args.RemovedApps.ToArray());
-        RefreshInstalledApps();
+        // The uninstaller names apps by their registry display name, not the catalog name, so the
+        // lists are read anew.
+        await LoadApplicationsAsync();
     }
 
     private void OnProgressChanged(ProgressChanged args)
