@@ -315,7 +315,9 @@ namespace CyneRix.ClientApp
                 TriggeredByTask = true;
                 await telemetry.SendAsync("BackgroundTask Startup", "Activator=Check Apps Task".ToReportable());
                 // The check-apps handler decides whether to open the UI: true shows the window,
-                // false or null shuts the app down.
+                // false or null shuts the app down. The theme is applied first, as the popup draws
+                // with the theme brushes.
+                SetupTheme();
                 var res = await Container.Resolve<ISchedulerCheckAppsTaskHandler>().HandleAsync();
                 if (res == true)
                 {

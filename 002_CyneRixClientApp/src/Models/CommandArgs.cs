@@ -1,7 +1,7 @@
 /*
  * The client's command-line switches, matched case-insensitively against the arguments the
  * process was started with. The scheduled tasks start the client with /silent (silent apps
- * update), /auto (visible apps update, a normal start), /update (self-update) and /checkapps
+ * update), /auto (visible apps update), /update (self-update) and /checkapps
  * (hourly check for outdated apps); the startup task passes /minimized.
  */
 using System;
@@ -23,6 +23,8 @@ public static class CommandArgs
     public static IEnumerable<SupportedCommand> GetSupportedCommands() => [Silent, Auto, Update, CheckApps, Minimized];
 
     public static bool IsSilent() => Has(Silent);
+
+    public static bool IsAuto() => Has(Auto);
 
     public static bool IsUpdate() => Has(Update);
 

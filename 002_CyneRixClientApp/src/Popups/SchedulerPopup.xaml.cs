@@ -1,10 +1,11 @@
 /*
  * Reminder that offers to create the scheduled app-update task. It starts with the recommended
- * schedule; unticking "use recommended" lets the user pick repeat, day and time. Yes raises OnSave
- * with the chosen schedule. No, "open scheduler" (which also asks the main window to show the
- * scheduler page) and closing the window raise OnClose, with the way out as Source. Either event
- * carries whether the reminder may show again ("do not show this again" unticked). Exactly one of
- * the two events is raised.
+ * schedule; unticking "use recommended" lets the user pick repeat, day and time, from the Scheduler
+ * screen's choices, so the time is stored as "hh:mm tt". Yes raises OnSave with the chosen
+ * schedule. No, "open scheduler" (which also asks the main window to show the scheduler page) and
+ * closing the window raise OnClose, with the way out as Source. Either event carries whether the
+ * reminder may show again ("do not show this again" unticked). Exactly one of the two events is
+ * raised.
  */
 using System.ComponentModel;
 using System.Windows;
@@ -28,6 +29,8 @@ public partial class SchedulerPopup : MetroWindow
         InitializeComponent();
         RepeatBox.ItemsSource = Enum.GetValues<TaskRepeatOption>();
         DayBox.ItemsSource = Enum.GetValues<DayOfWeek>();
+        TimeBox.ItemsSource = Enumerable.Range(1, 12).SelectMany(x => new[] { $"{x:00}:00", $"{x:00}:30" }).ToList();
+        TimeOfDayBox.ItemsSource = new[] { "AM", "PM" };
         UseRecommendedBox.IsChecked = true;
     }
 
@@ -44,7 +47,9 @@ public partial class SchedulerPopup : MetroWindow
         {
             RepeatBox.SelectedItem = recommended.RepeatOption;
             DayBox.SelectedItem = recommended.DayOfWeek;
-            TimeBox.Text = recommended.Time;
+            var time = recommended.Time.Split(' ');
+            TimeBox.SelectedItem = time[0];
+            TimeOfDayBox.SelectedItem = time[1];
         }
 
         SettingsPanel.IsEnabled = !useRecommended;
@@ -57,7 +62,7 @@ public partial class SchedulerPopup : MetroWindow
         {
             Day = (DayOfWeek)DayBox.SelectedItem,
             TaskRepeatOption = (TaskRepeatOption)RepeatBox.SelectedItem,
-            Time = TimeBox.Text,
+            Time = $"{TimeBox.SelectedItem} {TimeOfDayBox.SelectedItem}",
             ShowReminder = ShowReminder
         });
         Close();

@@ -269,7 +269,7 @@ public class ApplicationViewModel : BaseViewModel
                 reminder.ShowSchedulerRminder();
             }
 
-            if (SettingsManager.GetTechnicalSettings().IsAutoUpdateOnOpen)
+            if (SettingsManager.GetTechnicalSettings().IsAutoUpdateOnOpen || CommandArgs.IsAuto())
             {
                 OnStartUpdaterCommandExecuted();
             }

@@ -266,6 +266,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         this.RaisePropertyChanged(nameof(SelectionLabel));
         RetryInstallCommand.RaiseCanExecuteChanged();
         InstallCommand.RaiseCanExecuteChanged();
+        SaveCommand.RaiseCanExecuteChanged();
     }
 
     private async void OnSaveCommandExecuted()

@@ -590,6 +590,7 @@ namespace CyneRix.ClientApp.ViewModels
                 // NOTE: This is to update the UI and status of the commands, also make sure that if there are items that is not selected
                 //       these will be disabled. Do not remove.
                 UninstallSelectedAppsCommand.RaiseCanExecuteChanged();
+                ExportCsvCommand.RaiseCanExecuteChanged();
             }
             catch (Exception e)
             {

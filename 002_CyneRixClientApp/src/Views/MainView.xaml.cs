@@ -4,8 +4,9 @@
  * are restored by Jot in the constructor and saved when it closes or moves to the tray. With the
  * tray options set in the appearance settings, minimizing or closing the visible window hides it
  * in the tray instead; otherwise, and whenever a hidden window is closed (the tray's Close item, an
- * application shutdown), closing runs App.InvokeShutdown. While a dialog is shown over it the
- * window is blurred.
+ * application shutdown), closing runs App.InvokeShutdown; when the Windows session ends the window
+ * is closed that way too, tray options or not. While a dialog is shown over it the window is
+ * blurred.
  */
 using System.ComponentModel;
 using System.Windows;
@@ -20,6 +21,7 @@ public partial class MainView : Window, IBackgroundWindow
 {
     private readonly ISettingsManager settingsManager;
     private readonly ITrayManager trayManager;
+    private bool isSessionEnding;
 
     public MainView(ISettingsManager settingsManager, ITrayManager trayManager)
     {
@@ -28,6 +30,11 @@ public partial class MainView : Window, IBackgroundWindow
 
         InitializeComponent();
         App.StateTracker.Track(this);
+        Application.Current.SessionEnding += (_, _) =>
+        {
+            isSessionEnding = true;
+            Close();
+        };
     }
 
     public event EventHandler OnMovingToTray;
@@ -64,7 +71,7 @@ public partial class MainView : Window, IBackgroundWindow
     {
         base.OnClosing(e);
 
-        if (IsVisible && (settingsManager.GetAppearanceSettings()?.IsOnTrayWhenClosed ?? false))
+        if (!isSessionEnding && IsVisible && (settingsManager.GetAppearanceSettings()?.IsOnTrayWhenClosed ?? false))
         {
             e.Cancel = true;
             MoveToTray();
@@ -74,9 +81,18 @@ public partial class MainView : Window, IBackgroundWindow
         App.Instance?.InvokeShutdown();
     }
 
+    /// <summary>
+    /// The window is hidden before its state is saved, and a minimized one is saved as Normal, so
+    /// the next start does not open minimized.
+    /// </summary>
     private void MoveToTray()
     {
-        OnMovingToTray?.Invoke(this, EventArgs.Empty);
         trayManager.ShowOnTray();
+        if (WindowState == WindowState.Minimized)
+        {
+            WindowState = WindowState.Normal;
+        }
+
+        OnMovingToTray?.Invoke(this, EventArgs.Empty);
     }
 }
