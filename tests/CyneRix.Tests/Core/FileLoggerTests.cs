@@ -9,13 +9,15 @@ namespace CyneRix.Tests.Core;
 public class FileLoggerTests
 {
     [Fact]
-    public void LinesGoToTheDayFileOfTheSettingsFolderWithLevelAndPrefix()
+    public void LinesGoToTheDayFileOfTheSettingsFolderWithLevelAndPrefixChosenAfterTheLoggerWasMade()
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
-        var settings = ZipBuilderTests.Fake.Of<ISettingsManager>(("GetTechnicalSettings",
-            _ => new TechnicalSettings { LogFilesLocation = folder, MachineLogPrefix = LogPrefix.Prefix }));
+        var technical = new TechnicalSettings { LogFilesLocation = Path.Combine(folder, "old") };
+        var settings = ZipBuilderTests.Fake.Of<ISettingsManager>(("GetTechnicalSettings", _ => technical));
+        var logger = new FileLogger(settings);
 
-        new FileLogger(settings).LogError("Install failed", new InvalidOperationException("disk full"));
+        technical = new TechnicalSettings { LogFilesLocation = folder, MachineLogPrefix = LogPrefix.Prefix };
+        logger.LogError("Install failed", new InvalidOperationException("disk full"));
 
         var text = File.ReadAllText(Path.Combine(folder, $"{DateTime.Now:yyyy-MM-dd}.log"));
         Assert.Contains($"[ERROR] {Environment.MachineName} Install failed", text);

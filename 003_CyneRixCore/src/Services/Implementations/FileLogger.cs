@@ -2,7 +2,8 @@
  * Writes the program's log: every call appends one time-stamped line with its level to the file
  * of the day (yyyy-MM-dd.log) in the log folder, %ProgramData%\Northwind Labs\Logs unless another
  * folder is given. Given the settings manager, it writes to the technical settings' log folder and
- * puts the machine name before or after each message as their log prefix asks.
+ * puts the machine name before or after each message as their log prefix asks, both read for each
+ * line, so a change in the settings reaches every logger at once.
  */
 using CyneRix.Core.Services.Interfaces;
 using CyneRix.Core.Settings;
@@ -14,7 +15,7 @@ namespace CyneRix.Core.Services.Implementations
     {
         private static readonly object sync = new object();
         private readonly string folder;
-        private readonly LogPrefix machineName;
+        private readonly ISettingsManager settingsManager;
 
         public FileLogger()
             : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
@@ -23,9 +24,9 @@ namespace CyneRix.Core.Services.Implementations
         }
 
         public FileLogger(ISettingsManager settingsManager)
-            : this(settingsManager.GetTechnicalSettings().LogFilesLocation)
+            : this((string)null)
         {
-            machineName = settingsManager.GetTechnicalSettings().MachineLogPrefix;
+            this.settingsManager = settingsManager;
         }
 
         public FileLogger(string folder)
@@ -47,7 +48,9 @@ namespace CyneRix.Core.Services.Implementations
         private void Write(string level, string message)
         {
             var now = DateTime.Now;
-            message = machineName switch
+            var technicalSettings = settingsManager?.GetTechnicalSettings();
+            var folder = technicalSettings?.LogFilesLocation ?? this.folder;
+            message = technicalSettings?.MachineLogPrefix switch
             {
                 LogPrefix.Prefix => $"{Environment.MachineName} {message}",
                 LogPrefix.Suffix => $"{message} {Environment.MachineName}",
