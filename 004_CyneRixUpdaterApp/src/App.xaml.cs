@@ -1,7 +1,8 @@
 /*
  * Start of the updater: reads the command line into CommandArgs (bad arguments are logged and the
  * program exits with code 2), applies the theme and shows MainWindow, whose view model runs the
- * update as soon as the window has loaded.
+ * update as soon as the window has loaded. With --ui=False the update runs without the window, which
+ * is shown only when the update fails, so its Retry and Quit can end the program.
  */
 using System.Windows;
 using CyneRix.Core.Services.Implementations;
@@ -30,9 +31,21 @@ namespace CyneRix.UpdaterApp
 
             var viewModel = new MainWindowViewModel(new DownloadService(), logger);
             var window = new MainWindow { DataContext = viewModel };
-            window.Loaded += (sender, args) => viewModel.LoadCommand.Execute(null);
-
             MainWindow = window;
+            if (!CommandArgs.UI)
+            {
+                viewModel.Error.PropertyChanged += (sender, args) =>
+                {
+                    if (viewModel.Error.HasError)
+                    {
+                        window.Show();
+                    }
+                };
+                viewModel.LoadCommand.Execute(null);
+                return;
+            }
+
+            window.Loaded += (sender, args) => viewModel.LoadCommand.Execute(null);
             window.Show();
         }
     }

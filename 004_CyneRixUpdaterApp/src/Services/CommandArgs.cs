@@ -1,7 +1,8 @@
 /*
  * The updater's parsed command line. The client passes every value as --name='"value"' (quotes
  * around each value, see the client's UpdateManager and PortableUpdater); Parse reads them through
- * StartOptions and keeps the values without those quotes.
+ * StartOptions and keeps the values without those quotes. A --start or --ui other than True/False,
+ * --help and --version come back as errors; a theme other than Light is Dark.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -36,15 +37,27 @@ namespace CyneRix.UpdaterApp.Services
                     Exe = Unquote(options.Exe);
                     Version = Unquote(options.Version);
                     DownloadUrl = Unquote(options.Url);
-                    Start = bool.Parse(Unquote(options.StartAfterUpdate));
-                    Theme = Unquote(options.Theme) ?? "Dark";
-                    UI = bool.Parse(Unquote(options.UiMode));
+                    Start = ParseBool("start", options.StartAfterUpdate, errors);
+                    Theme = Unquote(options.Theme) == "Light" ? "Light" : "Dark";
+                    UI = ParseBool("ui", options.UiMode, errors);
                 })
-                .WithNotParsed(parseErrors => errors.AddRange(parseErrors.Select(formatError)));
+                .WithNotParsed(parseErrors => errors.AddRange(parseErrors.Select(error =>
+                    error is HelpRequestedError or VersionRequestedError ? error.Tag.ToString() : formatError(error))));
 
             return errors;
         }
 
         static string Unquote(string value) => value?.Trim('\'', '"');
+
+        static bool ParseBool(string name, string value, List<string> errors)
+        {
+            if (bool.TryParse(Unquote(value), out var result))
+            {
+                return result;
+            }
+
+            errors.Add($"Option '{name}' takes True or False, not '{value}'.");
+            return false;
+        }
     }
 }

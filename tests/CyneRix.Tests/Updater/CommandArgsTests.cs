@@ -42,4 +42,14 @@ public class CommandArgsTests
 
         Assert.Contains(errors, e => e.Contains("'url'"));
     }
+
+    [Fact]
+    public void UnreadableSwitchValueAndHelpOrVersionAreErrorsNotExceptions()
+    {
+        var errors = CommandArgs.Parse(["--exe='C:\\App\\client.exe'", "--url='http://localhost/a.exe'", "--version='1.0'", "--start='yes'", "--ui='True'"]);
+
+        Assert.Contains(errors, e => e.Contains("'start'"));
+        Assert.NotEmpty(CommandArgs.Parse(["--help"]));
+        Assert.NotEmpty(CommandArgs.Parse(["--version"]));
+    }
 }
