@@ -16,11 +16,7 @@ namespace SevenZipExtractor
         private readonly string archiveFilePath;
         private IArchive archive;
 
-        /// <summary>
-        /// libraryFilePath names the native 7z library in the original package; SharpCompress needs none,
-        /// so it is not read.
-        /// </summary>
-        public ArchiveFile(string archiveFilePath, string libraryFilePath = null)
+        public ArchiveFile(string archiveFilePath)
         {
             this.archiveFilePath = archiveFilePath;
         }

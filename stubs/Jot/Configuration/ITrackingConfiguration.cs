@@ -2,7 +2,6 @@
  * Part of the Jot stand-in (the Jot package is not served here): the untyped view of a
  * TrackingConfiguration<T> that Tracker.Track uses for any target object.
  */
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -10,8 +9,6 @@ namespace Jot.Configuration
 {
     public interface ITrackingConfiguration
     {
-        Type TargetType { get; }
-
         IReadOnlyList<PropertyInfo> TrackedProperties { get; }
 
         IReadOnlyList<string> PersistEvents { get; }

@@ -15,21 +15,17 @@ namespace Jot.Configuration
     public class TrackingConfiguration<T> : ITrackingConfiguration
     {
         private Func<T, string> idFunc = _ => string.Empty;
-        private string idPrefix = typeof(T).Name;
+        private readonly string idPrefix = typeof(T).Name;
         private readonly List<PropertyInfo> properties = new List<PropertyInfo>();
         private readonly List<string> persistEvents = new List<string>();
-
-        public Type TargetType => typeof(T);
 
         public IReadOnlyList<PropertyInfo> TrackedProperties => properties;
 
         public IReadOnlyList<string> PersistEvents => persistEvents;
 
-        public TrackingConfiguration<T> Id(Func<T, string> idFunc, object @namespace = null, bool includeType = true)
+        public TrackingConfiguration<T> Id(Func<T, string> idFunc)
         {
             this.idFunc = idFunc;
-            var parts = new[] { includeType ? typeof(T).Name : null, @namespace?.ToString() };
-            idPrefix = string.Join("_", parts.Where(p => p != null));
             return this;
         }
 
