@@ -1019,7 +1019,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), "RallaTix Home Updater - Check Apps", ex.Message));
+            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToCreateTask_MessageFormat"), HourlyTaskCreationOption.GetDefaultOptionForNotificationScheduler().Name, ex.Message));
             Logger.LogException(ex);
         }
     }

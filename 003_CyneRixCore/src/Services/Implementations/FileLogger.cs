@@ -24,7 +24,6 @@ namespace CyneRix.Core.Services.Implementations
         }
 
         public FileLogger(ISettingsManager settingsManager)
-            : this((string)null)
         {
             this.settingsManager = settingsManager;
         }
