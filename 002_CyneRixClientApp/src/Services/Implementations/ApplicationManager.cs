@@ -143,7 +143,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 				ApplicationViewModelBase currAppVm2 = applications["App Library"].FirstOrDefault((ApplicationViewModelBase ap) => string.Equals(ap.Name, r.Name, StringComparison.OrdinalIgnoreCase));
 				if (currAppVm2 != null)
 				{
-					applications["My Apps"].Remove(currAppVm2);
+					HandleAppUninstall(r.Name);
 					applications["App Library"].Remove(currAppVm2);
 				}
 			}
