@@ -615,8 +615,8 @@ namespace CyneRix.ClientApp
         }
 
         /// <summary>
-        /// Creates the self-update task when missing and enables it when disabled. Unlike the other
-        /// task helpers, errors are logged and rethrown.
+        /// Creates the self-update task when missing and enables it when disabled. Errors are only
+        /// logged, so startup goes on.
         /// </summary>
         public void RegisterSelfUpdatingScheduledTask()
         {
@@ -644,30 +644,38 @@ namespace CyneRix.ClientApp
             catch (Exception ex)
             {
                 logger.LogError("Failed to register task RallaTix Home Updater - Self Updater due to an error: " + ex.Message, ex);
-                throw;
             }
         }
 
         /// <summary>
         /// The task is created only when missing, so the recommended notification schedule is
-        /// written to settings only once and a user's later choice is kept on next start.
+        /// written to settings only once and a user's later choice is kept on next start. Errors are
+        /// only logged, so startup goes on.
         /// </summary>
         public void RegisterNotificationScheduledTask()
         {
             ISystemTaskScheduler taskScheduler = Container.Resolve<ISystemTaskScheduler>();
             ILogger logger = Container.Resolve<ILogger>();
             ISettingsManager settingsManager = Container.Resolve<ISettingsManager>();
-            ScheduledTaskInfo info = taskScheduler.GetScheduledTaskInfo("RallaTix Home Updater - Check Apps");
 
-            if (info.IsEmpty is false)
+            try
             {
-                return;
-            }
+                ScheduledTaskInfo info = taskScheduler.GetScheduledTaskInfo("RallaTix Home Updater - Check Apps");
 
-            HourlyTaskCreationOption creationOption = HourlyTaskCreationOption.GetDefaultOptionForNotificationScheduler();
-            taskScheduler.CreateHourlyScheduledTask(creationOption);
-            settingsManager.SetNotificationScheduler(NotificationScheduler.GetRecommended());
-            logger.LogDebug($"Scheduled Task 'RallaTix Home Updater - Check Apps' has been created.");
+                if (info.IsEmpty is false)
+                {
+                    return;
+                }
+
+                HourlyTaskCreationOption creationOption = HourlyTaskCreationOption.GetDefaultOptionForNotificationScheduler();
+                taskScheduler.CreateHourlyScheduledTask(creationOption);
+                settingsManager.SetNotificationScheduler(NotificationScheduler.GetRecommended());
+                logger.LogDebug($"Scheduled Task 'RallaTix Home Updater - Check Apps' has been created.");
+            }
+            catch (Exception ex)
+            {
+                logger.LogError("Failed to register task RallaTix Home Updater - Check Apps due to an error: " + ex.Message, ex);
+            }
         }
 
         /// <summary>
