@@ -26,6 +26,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 
 			if (string.Equals(themeName, "System", StringComparison.OrdinalIgnoreCase))
 			{
+				Microsoft.Win32.SystemEvents.UserPreferenceChanged -= OnUserPreferencesChanged;
 				Microsoft.Win32.SystemEvents.UserPreferenceChanged += OnUserPreferencesChanged;
 				themeName = SystemHelper.IsLightMode() ? "Light" : "Dark";
 			}
