@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using System.Windows.Resources;
@@ -55,7 +56,8 @@ namespace CyneRix.ClientApp.Views.NavigationViews {
                     break;
             }
 
-            Rtb.Selection.Load(document.Stream, DataFormats.Rtf);
+            using var stream = document.Stream;
+            new TextRange(Rtb.Document.ContentStart, Rtb.Document.ContentEnd).Load(stream, DataFormats.Rtf);
             Rtb.Document.PagePadding = new Thickness(0, 0, 40, 0);
         }
 
