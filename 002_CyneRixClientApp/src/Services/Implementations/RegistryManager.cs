@@ -77,6 +77,10 @@ public class RegistryManager : IRegistryManager
             InternalLogError(regKey, ex, command);
             throw;
         }
+        finally
+        {
+            regKey?.Dispose();
+        }
     }
 
     public void DeleteRegistry(RegistryDeleteCommand command)
@@ -203,7 +207,7 @@ public class RegistryManager : IRegistryManager
         return registryObjects;
     }
 
-    public void UpdateRegistry(params RegistryValuesUpdateCommand[] commands)
+    public void UpdateRegistry(params RegistryUpdateCommand[] commands)
     {
         foreach (var command in commands)
         {
@@ -213,19 +217,19 @@ public class RegistryManager : IRegistryManager
 
     public bool IsRegistryKeyExists(string node)
     {
-        RegistryKey? registryKey = Registry.LocalMachine.OpenSubKey(node);
+        using RegistryKey? registryKey = Registry.LocalMachine.OpenSubKey(node);
         return registryKey != null;
     }
 
     public bool HasSubKeys(string node)
     {
-        RegistryKey? localMachineKey = Registry.LocalMachine.OpenSubKey(node);
+        using RegistryKey? localMachineKey = Registry.LocalMachine.OpenSubKey(node);
         if (localMachineKey?.SubKeyCount > 0)
         {
             return true;
         }
 
-        RegistryKey? currentUserKey = Registry.CurrentUser.OpenSubKey(node);
+        using RegistryKey? currentUserKey = Registry.CurrentUser.OpenSubKey(node);
         if (currentUserKey?.SubKeyCount > 0)
         {
             return true;
@@ -235,7 +239,7 @@ public class RegistryManager : IRegistryManager
         foreach (var subKeyName in subKeyNames)
         {
             var keyPath = Path.Combine(subKeyName, node);
-            RegistryKey? userKey = Registry.Users.OpenSubKey(keyPath);
+            using RegistryKey? userKey = Registry.Users.OpenSubKey(keyPath);
             if (userKey?.SubKeyCount > 0)
             {
                 return true;
