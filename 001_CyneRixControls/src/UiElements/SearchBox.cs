@@ -71,9 +71,8 @@ public class SearchBox : TextBox
         if (clearButton != null)
         {
             clearButton.Click += ClearButton_Click;
-            // The button starts hidden even if Text already holds a value, and only the next
-            // TextChanged shows it.
-            clearButton.Visibility = Visibility.Collapsed;
+            // The button starts shown only when Text already holds a value.
+            clearButton.Visibility = Text.Length > 0 ? Visibility.Visible : Visibility.Collapsed;
         }
 
         TextChanged += OnTextChanged;
