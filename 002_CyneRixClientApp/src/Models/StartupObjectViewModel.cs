@@ -55,7 +55,7 @@ public partial class StartupObjectViewModel : BindableBase
         {
             if (fileFullName.Contains(extention, StringComparison.OrdinalIgnoreCase))
             {
-                string cleanPath = fileFullName.Split(extention, StringSplitOptions.RemoveEmptyEntries)?.ElementAtOrDefault(0);
+                string cleanPath = fileFullName[..fileFullName.IndexOf(extention, StringComparison.OrdinalIgnoreCase)];
                 if (!string.IsNullOrWhiteSpace(cleanPath))
                 {
                     return cleanPath + extention;

@@ -59,4 +59,13 @@ public class ClientJobsTests
         Assert.Same(batch, await Task.WhenAny(batch, Task.Delay(10000)));
         Assert.Equal(["Good"], installed);
     }
+
+    // J23: "Open location" takes the program from a command line whose extension is in capitals.
+    [Fact]
+    public void StartupEntryFileStopsAtUpperCaseExtension()
+    {
+        var item = new StartupObjectViewModel(new CyneRix.Core.Models.StartupObject { File = @"C:\App\APP.EXE /tray" });
+
+        Assert.Equal(@"C:\App\APP.EXE", item.FileWithoutArgs, ignoreCase: true);
+    }
 }
