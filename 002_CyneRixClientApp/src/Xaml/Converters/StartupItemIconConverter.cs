@@ -75,7 +75,7 @@ public class StartupItemIconConverter : IValueConverter
 
     private static BitmapSource GetFromExecutable(string executable)
     {
-        var icon = Icon.ExtractAssociatedIcon(executable);
+        using var icon = Icon.ExtractAssociatedIcon(executable);
         // The region copied from the icon handle starts at the top-left corner and spans the
         // icon's full width and height.
         var sourceRect = new Int32Rect
