@@ -273,7 +273,12 @@ public partial class StartupViewModel : BaseViewModel
                 Logger.LogInfo($"[{model.Name}]: Attempt to delete startup object.");
                 model.SetBusy();
 
-                _ = await startupManager.UpdateObjectStateAsync(model.StartupObject, StartupStateAction.Remove);
+                bool result = await startupManager.UpdateObjectStateAsync(model.StartupObject, StartupStateAction.Remove);
+
+                if (!result)
+                {
+                    throw new Exception("Failed to delete startup object due to system error.");
+                }
 
                 RemoveStartupObject(model.Name);
                 RaisePropertyChanged(nameof(IsAllItemsSelected));
@@ -286,6 +291,7 @@ public partial class StartupViewModel : BaseViewModel
         }
         catch (Exception e)
         {
+            model.UpdateState(model.State);
             HandleException(e, model.Name);
         }
         finally
@@ -324,7 +330,12 @@ public partial class StartupViewModel : BaseViewModel
                     Logger.LogInfo($"[{item.Name}]: Attempt to delete startup object.");
                     item.SetBusy();
 
-                    _ = await startupManager.UpdateObjectStateAsync(item.StartupObject, StartupStateAction.Remove);
+                    bool result = await startupManager.UpdateObjectStateAsync(item.StartupObject, StartupStateAction.Remove);
+
+                    if (!result)
+                    {
+                        throw new Exception("Failed to delete startup object due to system error.");
+                    }
 
                     RemoveStartupObject(item.Name);
 
