@@ -280,7 +280,7 @@ public partial class StartupViewModel : BaseViewModel
                     throw new Exception("Failed to delete startup object due to system error.");
                 }
 
-                RemoveStartupObject(model.Name);
+                RemoveStartupObject(model);
                 RaisePropertyChanged(nameof(IsAllItemsSelected));
                 RaisePropertyChanged(nameof(TotalItemsCount));
                 RaisePropertyChanged(nameof(SearchWatermark));
@@ -337,7 +337,7 @@ public partial class StartupViewModel : BaseViewModel
                         throw new Exception("Failed to delete startup object due to system error.");
                     }
 
-                    RemoveStartupObject(item.Name);
+                    RemoveStartupObject(item);
 
                     Logger.LogInfo($"[{item.Name}] Startup object has been deleted.");
                 }
@@ -371,9 +371,9 @@ public partial class StartupViewModel : BaseViewModel
         }
     }
 
-    private void RemoveStartupObject(string name)
+    private void RemoveStartupObject(StartupObjectViewModel model)
     {
-        var item = StartupItems!.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.CurrentCultureIgnoreCase));
+        var item = StartupItems!.FirstOrDefault(s => s == model);
 
         if (item is not null)
         {
@@ -381,7 +381,7 @@ public partial class StartupViewModel : BaseViewModel
         }
         else
         {
-            throw new InvalidOperationException($"Startup object {name} was not found in the list.");
+            throw new InvalidOperationException($"Startup object {model.Name} was not found in the list.");
         }
     }
 
