@@ -565,7 +565,7 @@ public partial class StartupViewModel : BaseViewModel
 
     private void OnBatchSelectionUpdateCommandExecuted(bool? state)
     {
-        var items = ItemsViewSource!.View?.OfType<StartupObjectViewModel>()?.ToList() ?? new();
+        var items = ItemsViewSource?.View?.OfType<StartupObjectViewModel>()?.ToList() ?? new();
 
         if (items.Count == 0 || state == null)
         {
@@ -617,8 +617,8 @@ public partial class StartupViewModel : BaseViewModel
     private void OnRefreshCommandExecuted()
     {
         IsLoaded = false;
-        ItemsViewSource!.Filter -= OnFilter;
-        StartupItems!.CollectionChanged -= OnCollectionChanged;
+        ItemsViewSource?.Filter -= OnFilter;
+        StartupItems?.CollectionChanged -= OnCollectionChanged;
         OnLoad();
     }
 
