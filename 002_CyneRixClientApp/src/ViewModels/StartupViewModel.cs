@@ -224,7 +224,7 @@ public partial class StartupViewModel : BaseViewModel
             {
                 EnsureRegEditorClosed();
 
-                using var registryKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Applets\Regedit", true);
+                using var registryKey = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Applets\Regedit", true);
                 registryKey!.SetValue("LastKey", model.RegistryPath, RegistryValueKind.String);
 
                 Process.Start("regedit.exe");
