@@ -1,8 +1,8 @@
 /*
  * Enables a command button only while the selected tab holds at least one selected application
  * that suits the button's command. The behavior listens to PropertyChanged on every application of
- * the selected tab, subscribing on attach and again whenever a non-null tab is set. Each
- * IsSelected change re-evaluates the button.
+ * the selected tab, subscribing on attach and again whenever a non-null tab is set, and leaves the
+ * previous tab's applications. Each IsSelected change and each new tab re-evaluates the button.
  */
 namespace CyneRix.ClientApp.Xaml.Behaviors;
 
@@ -28,8 +28,8 @@ public class CommandButtonBehavior : Behavior<Button>
     }
 
     /// <summary>
-    /// This is a dependency property so the tab can be bound, and its change callback re-subscribes
-    /// only when the new value is not null.
+    /// This is a dependency property so the tab can be bound, and its change callback unsubscribes
+    /// from the old tab and re-subscribes only when the new value is not null.
     /// </summary>
     public static readonly DependencyProperty SelectedTabProperty =
         DependencyProperty.Register(nameof(SelectedTab),
@@ -46,11 +46,24 @@ public class CommandButtonBehavior : Behavior<Button>
     private static void OnSelectedTabChanged(DependencyObject sender,
         DependencyPropertyChangedEventArgs args)
     {
+        if (args.OldValue is TabViewModelBase oldTab && sender is CommandButtonBehavior oldBehavior)
+        {
+            foreach (var app in oldTab.Apps)
+            {
+                app.PropertyChanged -= oldBehavior.OnSelectionChanged;
+            }
+        }
+
         if (args.NewValue is not null)
         {
             if (sender is CommandButtonBehavior behavior)
             {
                 behavior.SubscribeToSelectionEvents();
+
+                if (behavior.AssociatedObject is not null)
+                {
+                    behavior.UpdateStatus();
+                }
             }
         }
     }
