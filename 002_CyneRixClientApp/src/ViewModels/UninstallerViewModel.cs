@@ -140,7 +140,7 @@ namespace CyneRix.ClientApp.ViewModels
             RaisePropertyChanged(nameof(HasFilteredItems));
             RaisePropertyChanged(nameof(SearchWatermark));
             RaisePropertyChanged(nameof(SelectedItemsLabel));
-            UninstallAppCommand.RaiseCanExecuteChanged();
+            UninstallSelectedAppsCommand.RaiseCanExecuteChanged();
             ExportCsvCommand.RaiseCanExecuteChanged();
         }
 
@@ -306,9 +306,9 @@ namespace CyneRix.ClientApp.ViewModels
         {
             try
             {
-                // The selection is captured before the confirmation, and the uninstalls then run
-                // one at a time, each awaited before the next starts.
-                var selectedList = UninstallApps.Where(app => app.IsSelected).ToList();
+                // The visible selection is captured before the confirmation, and the uninstalls
+                // then run one at a time, each awaited before the next starts.
+                var selectedList = UninstallAppsViewSource.View.OfType<UninstallApplicationModel>().Where(app => app.IsSelected).ToList();
                 // The answer is a nullable bool; null, such as a closed dialog, is treated the
                 // same as no.
                 var popupAnswer = DialogService.ShowConfirmation<ConfirmationPopup>(ConfirmationArgs.UninstallerArgs);
@@ -327,13 +327,21 @@ namespace CyneRix.ClientApp.ViewModels
                     // command.
                     if (!app.IsUninstalling)
                     {
-                        // A false result leaves the app in the list, still selected.
-                        if (await InternalUninstallApplicationAsync(app))
+                        try
                         {
-                            // NOTE: Remove app from the view because the uninstall was successful.
-                            UninstallApps.Remove(app);
-                            // Names are collected so that one event covers the whole batch.
-                            removedApps.Add(app.DisplayName);
+                            // A false result or a failure leaves the app in the list, still selected.
+                            if (await InternalUninstallApplicationAsync(app))
+                            {
+                                // NOTE: Remove app from the view because the uninstall was successful.
+                                UninstallApps.Remove(app);
+                                // Names are collected so that one event covers the whole batch.
+                                removedApps.Add(app.DisplayName);
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            // Already logged by the helper; shown, and the batch goes on.
+                            DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToPerformOperation_MessageFormat"), e.Message));
                         }
                     }
                 }
@@ -395,10 +403,10 @@ namespace CyneRix.ClientApp.ViewModels
         private async void OnRefreshCommandExecuted()
         {
             // NOTE: Remove the existing event handlers, everything will be re-instantiated.
-            UninstallAppsViewSource.Filter -= OnFilter;
+            UninstallAppsViewSource?.Filter -= OnFilter;
             // The handler is detached from the old collection before it is replaced, so the
             // discarded instance no longer reaches this view model.
-            UninstallApps.CollectionChanged -= OnCollectionChanged;
+            UninstallApps?.CollectionChanged -= OnCollectionChanged;
             // While this awaits, the old list and view stay bound.
             UninstallApps = await GetAppsAsync();
             UninstallApps.CollectionChanged += OnCollectionChanged;
@@ -457,7 +465,7 @@ namespace CyneRix.ClientApp.ViewModels
         /// </summary>
         private void OnBatchSelectionUpdateCommandExecute(bool? state)
         {
-            var viewCollection = UninstallAppsViewSource.View?.OfType<UninstallApplicationModel>()?.ToList() ??
+            var viewCollection = UninstallAppsViewSource?.View?.OfType<UninstallApplicationModel>()?.ToList() ??
                                             new List<UninstallApplicationModel>();
 
             // NOTE: Do not update the state if we don't have any items in the collection.
