@@ -961,15 +961,15 @@ public class SettingsAggregatorViewModel : BaseViewModel
             return selectedDate;
         }
 
-        // Tries several 12- and 24-hour formats in the current culture, then keeps only the hour,
+        // Tries several 12- and 24-hour formats in the invariant culture, then keeps only the hour,
         // minute and second and puts them on today's date, so GetStartDateTime can move forward
         // from today.
         static DateTime ParseTimestamp(string timestamp)
         {
             var now = DateTime.Now;
-            var formats = new[] { "hhmm", "hmm", "hh\\:mm", "h\\:mm\\:ss", "h:mm", "h:mm tt" };
+            var formats = new[] { "HHmm", "Hmm", "HH\\:mm", "H\\:mm\\:ss", "H:mm", "h:mm tt" };
 
-            _ = DateTime.TryParseExact(timestamp, formats, CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsedDate);
+            _ = DateTime.TryParseExact(timestamp, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedDate);
             return new DateTime(now.Year, now.Month, now.Day, parsedDate.Hour, parsedDate.Minute, parsedDate.Second);
         }
 
