@@ -463,10 +463,14 @@ public class SchedulerViewModel : BaseViewModel
 
         selectedHours = defaultOption.HoursInterval;
         selectedDuration = defaultOption.NotificationDurationSeconds;
+        selectedExpiration = defaultOption.NotificationExpirationMinutes;
+        useWnc = defaultOption.UseWnc;
         isNotificationTaskEnabled = defaultOption.IsEnabled;
 
         RaisePropertyChanged(nameof(SelectedHours));
         RaisePropertyChanged(nameof(SelectedDuration));
+        RaisePropertyChanged(nameof(SelectedExpiration));
+        RaisePropertyChanged(nameof(UseWnc));
         RaisePropertyChanged(nameof(IsNotificationTaskEnabled));
 
         Logger.LogDebug($"Recommended configuration has been set for {NotificationTaskName}.");
