@@ -114,6 +114,7 @@ namespace CyneRix.ClientApp.ViewModels
 
         private async void OnUpdateCommandExecuted()
         {
+            IsBusy = true;
             try
             {
                 await Task.Run(() => updateManager.RunUpdater());
