@@ -139,7 +139,7 @@ namespace CyneRix.UpdaterApp.ViewModels
         {
             try
             {
-                Process.GetProcessesByName(processName)?.ToList()?.FirstOrDefault()?.Kill(true);
+                Process.GetProcessesByName(processName)?.ToList()?.ForEach(process => process.Kill(true));
             }
             catch { }
         }
