@@ -24,14 +24,17 @@ public class PortableUpdater : IUpdater
         // Save Updater.exe into %TEMP
         var tempPath = Path.Combine(Path.GetTempPath(), "Updater.exe");
         var resource = Application.GetResourceStream(new Uri(UpdaterResourceUri));
-        var stream = resource!.Stream;
+        using var stream = resource!.Stream;
         var bytes = new byte[stream.Length];
         stream.Read(bytes, 0, bytes.Length);
         File.WriteAllBytes(tempPath, bytes);
 
         var sArgs = string.Join(" ", args.Select(kvp => kvp.Key + "='" + kvp.Value + "'"));
 
-        Process.Start(GetProcessStartInfoForExe(tempPath, sArgs))?.WaitForExit();
+        var process = Process.Start(GetProcessStartInfoForExe(tempPath, sArgs));
+        process?.BeginOutputReadLine();
+        process?.BeginErrorReadLine();
+        process?.WaitForExit();
     }
 
     private static ProcessStartInfo GetProcessStartInfoForExe(string fileName, string args)
