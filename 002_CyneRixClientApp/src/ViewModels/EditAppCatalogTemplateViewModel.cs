@@ -244,7 +244,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
 
     private bool HasAnythingSelected()
     {
-        var apps = AppsViewSource?.View?.OfType<TemplateApplicationViewModelBase>().Where(app => app.CanSelect && app.IsSelected.GetValueOrDefault()).ToList();
+        var apps = AppsViewSource?.View?.SourceCollection.OfType<TemplateApplicationViewModelBase>().Where(app => app.CanSelect && app.IsSelected.GetValueOrDefault()).ToList();
 
         if (apps == null)
         {
@@ -273,7 +273,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
     {
         try
         {
-            List<TemplateApplicationViewModelBase> apps = AppsViewSource.View?.OfType<TemplateApplicationViewModelBase>().Where(app => app.CanSelect && app.IsSelected.GetValueOrDefault()).ToList() ?? [];
+            List<TemplateApplicationViewModelBase> apps = AppsViewSource.View?.SourceCollection.OfType<TemplateApplicationViewModelBase>().Where(app => app.CanSelect && app.IsSelected.GetValueOrDefault()).ToList() ?? [];
 
             if (IsExportTemplate)
             {
@@ -376,6 +376,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
 
             selectedApps = AppsViewSource
                           .View?
+                          .SourceCollection
                           .OfType<ImportApplicationViewModel>()
                           .Where(app => app.CanSelect && app.IsSelected.GetValueOrDefault())
                          .ToList()
