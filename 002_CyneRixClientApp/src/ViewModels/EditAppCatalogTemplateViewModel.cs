@@ -658,7 +658,8 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
     {
         var available = this.applicationManager.GetApps("App Library");
 
-        List<string> existsAppNames = args.AppCatalogTemplate.Applications.Select(a => a.Name).ToList();
+        // Templates hold full names (catalog export) or short names (template save), so both are matched.
+        List<ApplicationInfo> existsApps = args.AppCatalogTemplate.Applications.ToList();
 
         IEnumerable<ExportApplicationViewModel> models = available.Select(a => new ExportApplicationViewModel
         {
@@ -668,7 +669,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
             Vendor = a.Vendor,
             Version = a.Version,
             IsPortable = a.IsPortable,
-            IsSelected = existsAppNames.Contains(a.Name),
+            IsSelected = existsApps.Any(e => (e.Name == a.Name || e.Name == a.ShortName) && e.IsPortable == a.IsPortable),
             IsInstalled = (a as LibraryApplicationViewModel)?.Status == InstallationStatus.Installed,
             IsArmApp = a.IsArmApp,
             Category = a.Category
