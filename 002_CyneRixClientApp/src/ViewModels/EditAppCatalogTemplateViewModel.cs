@@ -163,7 +163,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
 
     public ICommand SaveCommand => saveCommand ??= new DelegateCommand(OnSaveCommandExecuted, () => HasAnythingSelected() && !IsBusy);
 
-    public ICommand InstallCommand => installCommand ??= new DelegateCommand(() => OnInstallCommandExecuted(true), () => HasAnythingSelected() && !IsBusy);
+    public ICommand InstallCommand => installCommand ??= new DelegateCommand(async () => await OnInstallCommandExecuted(true), () => HasAnythingSelected() && !IsBusy);
 
     public ICommand BatchSelectionUpdateCommand => batchSelectionUpdateCommand ??= new DelegateCommand<bool?>(OnBatchSelectionUpdateCommandExecute);
     public ICommand CancelCommand => cancelCommand ??= new DelegateCommand(OnCancelCommandExecuted);
@@ -364,7 +364,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         return string.Format("Home-Updater-App-List-{0}.json", $"{totalApps}-Apps");
     }
 
-    private async void OnInstallCommandExecuted(bool createRestorePoint)
+    private async Task OnInstallCommandExecuted(bool createRestorePoint)
     {
         try
         {
@@ -415,7 +415,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
                                                                  "Home Updater");
                     if (retry == true)
                     {
-                        OnInstallCommandExecuted(false);
+                        await OnInstallCommandExecuted(false);
                     }
                     else
                     {
@@ -431,6 +431,8 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         finally
         {
             this.IsBusy = false;
+            // Removed first: an awaited retry run has already attached it again.
+            ImportedApps.CollectionChanged -= this.OnCollectionChanged;
             ImportedApps.CollectionChanged += this.OnCollectionChanged;
             ApplyFiltersCommand.RaiseCanExecuteChanged();
         }
