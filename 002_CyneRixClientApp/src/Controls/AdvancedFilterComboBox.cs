@@ -521,8 +521,8 @@ public class AdvancedFilterComboBox: ComboBox
     }
 
     /// <summary>
-    /// Shared by Apply (clear false) and Clear (clear true); both close the panel and then raise
-    /// FiltersChanged only when options differ from the snapshot.
+    /// Shared by Apply (clear false) and Clear (clear true); both raise FiltersChanged only when
+    /// options differ from the snapshot, and then close the panel.
     /// </summary>
     private void ApplyFilters(bool clear = false)
     {
@@ -547,10 +547,6 @@ public class AdvancedFilterComboBox: ComboBox
             }
         }
 
-        // Closing here also triggers OnPopupClosed, which updates the description, removes the
-        // overlay and clears the snapshot.
-        popup!.IsOpen = false;
-
         // Comparison is by order as well as content. Example: if a category goes from inactive to
         // active, IsActive differs and the event fires; if it is toggled and then toggled back,
         // the sequences match and nothing is raised.
@@ -565,6 +561,10 @@ public class AdvancedFilterComboBox: ComboBox
 
             areFiltersApplied = true;
         }
+
+        // Closing only now triggers OnPopupClosed, which updates the description, removes the
+        // overlay and clears the snapshot, so the comparison above still sees the snapshot.
+        popup!.IsOpen = false;
     }
 
     /// <summary>
