@@ -3,11 +3,14 @@
  * associated with an executable and otherwise falls back to an image that is downloaded and kept
  * in a local cache folder. Changes to IconExecutable or IconUrl, and the template image's first
  * Loaded event, all go through LoadImage, which does nothing until the template has been applied.
- * The URL path checks the cache by file name, then downloads the image and writes it to the cache
- * once the download completes, and shows a packaged placeholder when nothing else works.
+ * The URL path checks the cache by a name made from the whole URL, then downloads the image and
+ * writes it to the cache once the download completes, and shows a packaged placeholder when
+ * nothing else works.
  */
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -161,9 +164,7 @@ public class CacheableImage : Control
     {
         try
         {
-            // The cache key is only the URL's file name, so two URLs ending in "icon.png" share
-            // one cached file.
-            var cachedFile = Path.Combine(GetCacheFolder(), Path.GetFileName(url) ?? "");
+            var cachedFile = GetCacheFile(url);
             if (File.Exists(cachedFile))
             {
                 return GetBitmapImage(cachedFile);
@@ -211,8 +212,15 @@ public class CacheableImage : Control
             return;
         }
 
-        SaveToCache(Path.Combine(GetCacheFolder(), Path.GetFileName(bitmap.UriSource.LocalPath) ?? ""), bitmap);
+        SaveToCache(GetCacheFile(bitmap.UriSource.OriginalString), bitmap);
     }
+
+    /// <summary>
+    /// Names the cached file by a hash of the whole URL plus the URL's extension, so two URLs
+    /// ending in "icon.png" get separate cached files.
+    /// </summary>
+    private static string GetCacheFile(string url) =>
+        Path.Combine(GetCacheFolder(), Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(url))) + Path.GetExtension(new Uri(url).LocalPath));
 
     private static string GetCacheFolder()
     {
