@@ -144,7 +144,7 @@ public class CacheableImage : Control
 
     private static BitmapSource LoadFromExecutable(string executable)
     {
-        var icon = System.Drawing.Icon.ExtractAssociatedIcon(executable);
+        using var icon = System.Drawing.Icon.ExtractAssociatedIcon(executable);
         var rectangle = new Int32Rect
         {
             Height = icon.Height,
