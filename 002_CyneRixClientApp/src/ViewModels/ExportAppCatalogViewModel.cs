@@ -270,8 +270,17 @@ namespace CyneRix.ClientApp.ViewModels
                 IsArm = app.IsArmApp
             }));
 
-            // The alert, the callback and Close run only after ExportAsync completes.
-            await appCatalogTranferService.ExportAsync(fileName, content);
+            // The alert, the callback and Close run only after ExportAsync completes; a failed write
+            // is reported and leaves the dialog open.
+            try
+            {
+                await appCatalogTranferService.ExportAsync(fileName, content);
+            }
+            catch (Exception e)
+            {
+                DialogService.ShowAlert(string.Format(GetLocalized("Errors_FailedToExportAppCatalog_MessageFormat"), fileName, e.Message));
+                return;
+            }
 
             DialogService.ShowAlert(string.Format(GetLocalized("Dialogs_ExportTemplate_Export_MessageFormat"), Path.GetFileName(fileName)));
 
