@@ -69,9 +69,9 @@ namespace CyneRix.ClientApp.Helper
                         throw new IOException("Archive entry '" + name + "' is outside of the extraction directory.");
                     if (!Directory.Exists(Path.GetDirectoryName(targetPath)))
                         Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
-                    if (!name.Equals("./", StringComparison.InvariantCulture))
+                    if (!name.EndsWith('/'))
                     {
-                        using (var output = File.Open(targetPath, FileMode.OpenOrCreate, FileAccess.Write))
+                        using (var output = File.Open(targetPath, FileMode.Create, FileAccess.Write))
                         {
                             byte[] buf = new byte[size];
                             file.Read(buf, 0, buf.Length);

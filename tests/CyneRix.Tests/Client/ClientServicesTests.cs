@@ -1,3 +1,4 @@
+using System.Formats.Tar;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -117,6 +118,24 @@ public class ClientServicesTests : IDisposable
 
         Assert.True(unpacker.IsInstallerPacked(zip));
         Assert.Equal(Path.Combine(Path.GetTempPath(), appName, "setup.exe"), result.Executable);
+        Directory.Delete(result.RootFolder, true);
+    }
+
+    [Fact]
+    public void TarredInstallerWithAFolderIsUnpackedToItsExecutable()
+    {
+        var tar = Path.Combine(folder, "setup.tar");
+        using (var writer = new TarWriter(File.Create(tar), TarEntryFormat.Ustar))
+        {
+            writer.WriteEntry(new UstarTarEntry(TarEntryType.Directory, "docs/"));
+            writer.WriteEntry(new UstarTarEntry(TarEntryType.RegularFile, "setup.exe") { DataStream = new MemoryStream([1, 2]) });
+        }
+        var appName = "Test " + Guid.NewGuid();
+
+        var result = new AppsUnpacker(null, logger).UnpackInstaller("Chk_Test", appName, tar);
+
+        Assert.Equal([1, 2], File.ReadAllBytes(result.Executable));
+        Assert.True(Directory.Exists(Path.Combine(result.RootFolder, "docs")));
         Directory.Delete(result.RootFolder, true);
     }
 

@@ -114,7 +114,7 @@ namespace CyneRix.ClientApp.Services.Implementations
                 {
                     if (!Directory.Exists(Path.GetDirectoryName(outPath)))
                         Directory.CreateDirectory(Path.GetDirectoryName(outPath));
-                    if (!name.Equals("./", StringComparison.InvariantCulture))
+                    if (!name.EndsWith('/'))
                     {
                         using var outStream = File.Open(outPath, FileMode.Create, FileAccess.Write);
                         Byte[] buf = new Byte[size];
