@@ -122,6 +122,7 @@ namespace CyneRix.ClientApp.Helper
             catch (Exception ex)
             {
                 logger.LogError($"[{appKey}]: Failed to extract file '{filepath}' due to an error {ex.Message}.");
+                throw;
             }
         }
     }

@@ -140,6 +140,15 @@ public class ClientServicesTests : IDisposable
     }
 
     [Fact]
+    public void BrokenPortableArchiveFailsTheExtraction()
+    {
+        var zip = Path.Combine(folder, "broken.zip");
+        File.WriteAllText(zip, "not an archive");
+
+        Assert.ThrowsAny<Exception>(() => new AppsUnpacker(null, logger).Uncompress("Chk_Broken", "Broken", zip, Path.Combine(folder, "broken")));
+    }
+
+    [Fact]
     public async Task UpdateManagerReadsTheReleaseInfo()
     {
         using var server = new LoopbackServer(new() { ["/updater.json"] = File.ReadAllBytes(ServerData("updater.json")) });

@@ -174,6 +174,7 @@ namespace CyneRix.ClientApp.Services.Implementations
             {
                 logger.LogError($"[{appName}]: Failed to extract file '{filepath}' due to an error {ex.Message}.");
                 SafeRemoveDirectory(directory);
+                throw;
             }
         }
 
