@@ -27,7 +27,7 @@ namespace CyneRix.ClientApp.Helper
         public static (string targetFileName, string baseDirectory) UnpackInstaller(string appKey, string filePath)
         {
             string extension = Path.GetExtension(filePath);
-            switch (extension)
+            switch (extension.ToLowerInvariant())
             {
                 case ".zip":
                     return InnerInstallerUnZip(appKey, filePath);

@@ -67,7 +67,7 @@ namespace CyneRix.ClientApp.Services.Implementations
         {
             string compressionType = Path.GetExtension(filePath);
 
-            return compressionType switch
+            return compressionType.ToLowerInvariant() switch
             {
                 ".zip" => InnerInstallerUnZip(velverenName, appName, filePath),
                 ".tar" => InnerInstallerUnTar(velverenName, appName, filePath),
