@@ -496,7 +496,7 @@ public partial class InstallationManager : IInstallationManager
     private void UninstallExecutable(UninstallCommandArgs args, CancellationToken token)
     {
         logger.LogDebug($"[{args.Name}]: started uninstaller '{args.UninstallArgs}'");
-        var pId = Interaction.Shell(args.UninstallArgs, AppWinStyle.MinimizedFocus, Wait: true);
+        var pId = Interaction.Shell(args.UninstallArgs, AppWinStyle.MinimizedFocus, Wait: false);
         if (pId > 0)
         {
             var processes = ProcessHelper.GetAssociatedProcesses(pId);
