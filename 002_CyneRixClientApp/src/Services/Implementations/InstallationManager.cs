@@ -478,7 +478,7 @@ public partial class InstallationManager : IInstallationManager
         var arguments = args.UninstallArgs
             .Replace("MsiExec.exe", "", StringComparison.OrdinalIgnoreCase)
             .Replace("/I", "/X", StringComparison.OrdinalIgnoreCase)
-            .Replace("/l", "/X", StringComparison.OrdinalIgnoreCase);
+            .Replace("/i", "/X", StringComparison.OrdinalIgnoreCase);
         var startInfo = new ProcessStartInfo
         {
             FileName = MsiCommand,
@@ -490,7 +490,8 @@ public partial class InstallationManager : IInstallationManager
         };
         
         logger.LogDebug($"[{args.Name}]: started uninstaller command: '{startInfo.FileName}' with arguments '{startInfo.Arguments}'.");
-        Process.Start(startInfo)!.WaitForExit(token);
+        using var process = Process.Start(startInfo)!;
+        process.WaitForExit(token);
     }
 
     private void UninstallExecutable(UninstallCommandArgs args, CancellationToken token)
