@@ -335,6 +335,9 @@ public partial class InstallationManager : IInstallationManager
                 process = await Task.Run(() => Process.Start(psi)!, args.CancellationToken);
                 process.EnableRaisingEvents = true;
             }
+            using var startedProcess = process;
+            var output = psi.RedirectStandardOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult(string.Empty);
+            var errors = psi.RedirectStandardError ? process.StandardError.ReadToEndAsync() : Task.FromResult(string.Empty);
             
             int attempt = 1;
             while (!process.HasExited && process.Responding)
@@ -359,12 +362,10 @@ public partial class InstallationManager : IInstallationManager
 
             if (args.SilentInstall && process.HasExited && !useShell)
             {
-                var stream = process.StandardOutput;
-                var errorStream = process.StandardError;
-                message = stream.ReadToEnd();
+                message = await output;
                 if (string.IsNullOrEmpty(message))
                 {
-                    message = errorStream.ReadToEnd();
+                    message = await errors;
                 }
             }
             
