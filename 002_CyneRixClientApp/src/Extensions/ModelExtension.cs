@@ -113,7 +113,7 @@ public static class ModelExtension
                                                                                                 new KeyValuePair<string, object?>("Publisher", app.Vendor),
                                                                                                 new KeyValuePair<string, object?>("DisplayIcon", appPath),
                                                                                                 new KeyValuePair<string, object?>("Folder", baseFolder)));
-                                       if(isUpdate)
+                                       if(isUpdate && !string.Equals(oldFolder, baseFolder, StringComparison.OrdinalIgnoreCase))
                                        {
                                            TryRenameDirectory(oldFolder!);
                                        }

@@ -48,7 +48,8 @@ namespace CyneRix.ClientApp.Helper
                      }
                      ));
                     TryRemoveFile(tempFile);
-                    TryRemoveDirectory(oldFolder);
+                    if (!string.Equals(oldFolder, baseFolder, StringComparison.OrdinalIgnoreCase))
+                        TryRemoveDirectory(oldFolder);
                 }
                 , onFailedInstall: () =>
                 {
