@@ -162,7 +162,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 		public IEnumerable<UninstallApplicationModel> GetAppsToUninstall()
 		{
 			return from ro in registryManager.GetRegistryObjects(RegistryQuery.InstalledAppsQuery)
-				let regApp = applications["App Library"].FirstOrDefault((ApplicationViewModelBase x) => ApplicationMatcher.IsMatch(new ApplicationDto
+				let regApp = GetApps("App Library").FirstOrDefault((ApplicationViewModelBase x) => ApplicationMatcher.IsMatch(new ApplicationDto
 				{
 					Name = x.Name,
 					Vendor = x.Vendor,
