@@ -70,7 +70,7 @@ public static class AutomationPropsBehavior
 
             // Only a string Tag counts; any other Tag type falls through to the existing
             // automation name.
-            if (element.Tag is string str) accName = element.Tag?.ToString();
+            if (element.Tag is string str) accName = str;
 
             if (string.IsNullOrEmpty(accName))
                 accName = AutomationProperties.GetName(element);
