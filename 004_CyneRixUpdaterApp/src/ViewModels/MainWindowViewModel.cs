@@ -87,10 +87,10 @@ namespace CyneRix.UpdaterApp.ViewModels
                     logger.LogInfo($"Replacing '{CommandArgs.Exe}' file with '{path}' file.");
                     File.Copy(path, CommandArgs.Exe, overwrite: true);
                 }
-                catch (Exception bexception)
+                catch (Exception exception)
                 {
                     throw new Exception($"Failed to replace old version '{CommandArgs.Exe}' " +
-                        $"with new version '{path}' due to an error: {bexception.Message}");
+                        $"with new version '{path}' due to an error: {exception.Message}");
                 }
 
                 try
@@ -100,9 +100,9 @@ namespace CyneRix.UpdaterApp.ViewModels
                         Process.Start(CommandArgs.Exe);
                     }
                 }
-                catch (Exception cexception)
+                catch (Exception exception)
                 {
-                    throw new Exception($"Failed to start new version due to an error: {cexception.Message}");
+                    throw new Exception($"Failed to start new version due to an error: {exception.Message}");
                 }
 
                 logger.LogInfo("Completed Updater tasks");
