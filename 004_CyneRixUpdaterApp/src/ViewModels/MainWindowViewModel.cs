@@ -107,13 +107,11 @@ namespace CyneRix.UpdaterApp.ViewModels
 
                 logger.LogInfo("Completed Updater tasks");
 
-                System.Windows.Application.Current.Shutdown(1);
+                Application.Current.Shutdown(1);
             }
             catch (Exception exception)
             {
-                var error = "Failed to update Home Updater App.";
-
-                logger.LogError(error);
+                logger.LogError("Failed to update Home Updater App.");
                 logger.LogException(exception);
 
                 Error.UpdateError(exception.Message);
@@ -125,7 +123,7 @@ namespace CyneRix.UpdaterApp.ViewModels
             Process.Start(CommandArgs.Exe);
 
             logger.LogInfo("App update has been cancelled by the user");
-            System.Windows.Application.Current.Shutdown(1);
+            Application.Current.Shutdown(1);
         }
 
         void OnRetryCommandExecuted()
