@@ -234,7 +234,7 @@ namespace CyneRix.ClientApp
             containerRegistry.RegisterSingleton<IInstallersCleaner, InstallersCleaner>();
             containerRegistry.Register<IUpdaterConfigurator, UpdaterConfigurator>();
             containerRegistry.RegisterSingleton<IThemesManager, ThemesManager>();
-            containerRegistry.Register<IAppCatalogTranferService, AppCatalogTranferService>();
+            containerRegistry.Register<IAppCatalogTransferService, AppCatalogTransferService>();
             containerRegistry.RegisterSingleton<IUpdateManager, UpdateManager>();
             containerRegistry.Register<IZipBuilder, ZipBuilder>();
             containerRegistry.Register<IOperationSystemService, OperationSystemService>();

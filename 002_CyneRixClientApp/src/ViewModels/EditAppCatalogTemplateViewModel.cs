@@ -26,7 +26,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
     private readonly TechnicalSettings technicalSettings;
 
     private readonly EditTemplateArgs EditTemplateArgs;
-    private readonly IAppCatalogTranferService appCatalogTranferService;
+    private readonly IAppCatalogTransferService appCatalogTransferService;
     private readonly IApplicationManager applicationManager;
     private readonly IRegistryManager registryManager;
     private readonly IInstallerPipeline installerPipeline;
@@ -53,14 +53,14 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
 
 
     public EditAppCatalogTemplateViewModel(EditTemplateArgs editTemplateArgs,
-                                           IAppCatalogTranferService appCatalogTranferService,
+                                           IAppCatalogTransferService appCatalogTransferService,
                                            IApplicationManager applicationManager,
                                            IRegistryManager registryManager,
                                            IInstallerPipeline installerPipeline,
                                            ISettingsManager settingsManager)
     {
         this.EditTemplateArgs = editTemplateArgs;
-        this.appCatalogTranferService = appCatalogTranferService;
+        this.appCatalogTransferService = appCatalogTransferService;
         this.applicationManager = applicationManager;
         this.registryManager = registryManager;
         this.installerPipeline = installerPipeline;
@@ -303,7 +303,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
                     })]
                 };
 
-                await this.appCatalogTranferService.ExportAsync(selectedFilePath, exportable);
+                await this.appCatalogTransferService.ExportAsync(selectedFilePath, exportable);
 
                 bool isEdit = string.Equals(this.EditTemplateArgs.FilePath, selectedFilePath, StringComparison.OrdinalIgnoreCase);
                 var template = this.EditTemplateArgs.AppCatalogTemplate;

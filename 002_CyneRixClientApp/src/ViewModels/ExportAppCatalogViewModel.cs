@@ -26,7 +26,7 @@ namespace CyneRix.ClientApp.ViewModels
     public class ExportAppCatalogViewModel : DialogViewModel
     {
         private readonly IApplicationManager applicationManager;
-        private readonly IAppCatalogTranferService appCatalogTranferService;
+        private readonly IAppCatalogTransferService appCatalogTransferService;
         /// <summary>
         /// Holds "Type" options and "Category" options together; OnFilter tells them apart by
         /// FilterType.
@@ -93,11 +93,11 @@ namespace CyneRix.ClientApp.ViewModels
         /// </summary>
         public int? TotalAppsCount => AppsViewSource?.View?.OfType<ApplicationViewModelBase>().Count();
 
-        public ExportAppCatalogViewModel(ExportArgs exportArgs, IApplicationManager applicationManager, IAppCatalogTranferService appCatalogTranferService)
+        public ExportAppCatalogViewModel(ExportArgs exportArgs, IApplicationManager applicationManager, IAppCatalogTransferService appCatalogTransferService)
         {
             ExportArgs = exportArgs;
             this.applicationManager = applicationManager;
-            this.appCatalogTranferService = appCatalogTranferService;
+            this.appCatalogTransferService = appCatalogTransferService;
         }
 
         public AutoNotifyCollection<ExportApplicationViewModel> Apps
@@ -274,7 +274,7 @@ namespace CyneRix.ClientApp.ViewModels
             // is reported and leaves the dialog open.
             try
             {
-                await appCatalogTranferService.ExportAsync(fileName, content);
+                await appCatalogTransferService.ExportAsync(fileName, content);
             }
             catch (Exception e)
             {

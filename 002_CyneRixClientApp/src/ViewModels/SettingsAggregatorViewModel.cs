@@ -68,7 +68,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
     private readonly IUpdaterConfigurator updaterConfigurator;
     private readonly IRegistryManager registryManager;
     private readonly IThemesManager themesManager;
-    private readonly IAppCatalogTranferService appCatalogTranferService;
+    private readonly IAppCatalogTransferService appCatalogTransferService;
     private readonly ILocalizationService localizationService;
     private readonly IColorsBinder colorsBinder;
 
@@ -404,13 +404,13 @@ public class SettingsAggregatorViewModel : BaseViewModel
     /// <summary>
     /// Only stores the services; nothing is read until OnLoad runs.
     /// </summary>
-    public SettingsAggregatorViewModel(ISystemTaskScheduler systemTaskScheduler, IUpdaterConfigurator updaterConfigurator, IRegistryManager registryManager, IThemesManager themesManager, IAppCatalogTranferService appCatalogTranferService, ILocalizationService localizationService, IColorsBinder colorsBinder)
+    public SettingsAggregatorViewModel(ISystemTaskScheduler systemTaskScheduler, IUpdaterConfigurator updaterConfigurator, IRegistryManager registryManager, IThemesManager themesManager, IAppCatalogTransferService appCatalogTransferService, ILocalizationService localizationService, IColorsBinder colorsBinder)
     {
         this.scheduler = systemTaskScheduler;
         this.updaterConfigurator = updaterConfigurator;
         this.registryManager = registryManager;
         this.themesManager = themesManager;
-        this.appCatalogTranferService = appCatalogTranferService;
+        this.appCatalogTransferService = appCatalogTransferService;
         this.localizationService = localizationService;
         this.colorsBinder = colorsBinder;
     }
@@ -773,7 +773,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
                 return;
             }
 
-            var info = await appCatalogTranferService.ImportAsync(filePath);
+            var info = await appCatalogTransferService.ImportAsync(filePath);
             // The import dialog adds the template through OnAddTemplateCallback once the user
             // confirms.
             var args = new ImportArgs(filePath, info, OnAddTemplateCallback);

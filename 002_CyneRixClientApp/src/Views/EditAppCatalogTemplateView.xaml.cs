@@ -15,13 +15,13 @@ namespace CyneRix.ClientApp.Views;
 public partial class EditAppCatalogTemplateView : UserControl, IDialogView
 {
     public EditAppCatalogTemplateView(EditTemplateArgs editTemplateArgs,
-        IAppCatalogTranferService appCatalogTranferService, IApplicationManager applicationManager,
+        IAppCatalogTransferService appCatalogTransferService, IApplicationManager applicationManager,
         IRegistryManager registryManager, IInstallerPipeline installerPipeline, ISettingsManager settingsManager)
     {
         InitializeComponent();
 
         DataContext = new EditAppCatalogTemplateViewModel(editTemplateArgs,
-            appCatalogTranferService, applicationManager, registryManager,
+            appCatalogTransferService, applicationManager, registryManager,
             installerPipeline, settingsManager)
         {
             Owner = this

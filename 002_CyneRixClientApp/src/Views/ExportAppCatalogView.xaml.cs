@@ -12,11 +12,11 @@ namespace CyneRix.ClientApp.Views;
 /// </summary>
 public partial class ExportAppCatalogView : UserControl, IDialogView
 {
-    public ExportAppCatalogView(ExportArgs exportArgs, IApplicationManager applicationManager, IAppCatalogTranferService appCatalogTranferService)
+    public ExportAppCatalogView(ExportArgs exportArgs, IApplicationManager applicationManager, IAppCatalogTransferService appCatalogTransferService)
     {
         InitializeComponent();
 
-        DataContext = new ExportAppCatalogViewModel(exportArgs, applicationManager, appCatalogTranferService)
+        DataContext = new ExportAppCatalogViewModel(exportArgs, applicationManager, appCatalogTransferService)
         {
             Owner = this
         };

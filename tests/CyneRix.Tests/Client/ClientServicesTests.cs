@@ -78,7 +78,7 @@ public class ClientServicesTests : IDisposable
     [Fact]
     public async Task ExportedCatalogIsImportedBack()
     {
-        var service = new AppCatalogTranferService();
+        var service = new AppCatalogTransferService();
         var path = Path.Combine(folder, "catalog.json");
         var catalog = new AppCatalogInfo { Version = new Version(1, 0, 0, 0), Applications = [new ApplicationInfo { Name = "7-Zip", Vendor = "Igor Pavlov", Version = "23.01", IsPortable = true, IconUrl = "http://icons/7z.png" }] };
 

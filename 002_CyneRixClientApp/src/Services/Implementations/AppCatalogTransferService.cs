@@ -10,7 +10,7 @@ using Newtonsoft.Json.Converters;
 
 namespace CyneRix.ClientApp.Services.Implementations;
 
-public class AppCatalogTranferService : IAppCatalogTranferService
+public class AppCatalogTransferService : IAppCatalogTransferService
 {
     private static readonly JsonSerializerSettings Settings = new()
     {
