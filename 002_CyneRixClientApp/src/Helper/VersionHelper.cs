@@ -24,17 +24,17 @@ public static class VersionHelper
             string installedAppVersionStr = versionRegex.Match(installedAppVersion).Value;
             string remoteAppVersionStr = versionRegex.Match(remoteAppVersion).Value;
 
-            if (!Version.TryParse(installedAppVersionStr, out var InstalledAppVersion))
+            if (!Version.TryParse(installedAppVersionStr, out var installedVersion))
             {
                 throw new InvalidOperationException($"Not able to parse {installedAppVersionStr}. Please make sure you are using valid argument");
             }
 
-            if (!Version.TryParse(remoteAppVersionStr, out var RemoteAppVersion))
+            if (!Version.TryParse(remoteAppVersionStr, out var remoteVersion))
             {
                 throw new InvalidOperationException($"Not able to parse {remoteAppVersionStr}. Please make sure you are using valid argument");
             }
 
-            return InstalledAppVersion < RemoteAppVersion ? Status.UpdateAvailable : Status.UpToDate;
+            return installedVersion < remoteVersion ? Status.UpdateAvailable : Status.UpToDate;
         }
         catch
         {

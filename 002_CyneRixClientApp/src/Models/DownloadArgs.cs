@@ -19,5 +19,5 @@ public class DownloadArgs
 
     public string FallbackName { get; set; }
 
-    public string NamePreffix { get; set; }
+    public string NamePrefix { get; set; }
 }

@@ -49,16 +49,16 @@ public partial class StartupObjectViewModel : BindableBase
         {
             return null;
         }
-        string[] extentions = [".exe", ".dll", ".lnk"];
+        string[] extensions = [".exe", ".dll", ".lnk"];
 
-        foreach (var extention in extentions)
+        foreach (var extension in extensions)
         {
-            if (fileFullName.Contains(extention, StringComparison.OrdinalIgnoreCase))
+            if (fileFullName.Contains(extension, StringComparison.OrdinalIgnoreCase))
             {
-                string cleanPath = fileFullName[..fileFullName.IndexOf(extention, StringComparison.OrdinalIgnoreCase)];
+                string cleanPath = fileFullName[..fileFullName.IndexOf(extension, StringComparison.OrdinalIgnoreCase)];
                 if (!string.IsNullOrWhiteSpace(cleanPath))
                 {
-                    return cleanPath + extention;
+                    return cleanPath + extension;
 
                 }
             }

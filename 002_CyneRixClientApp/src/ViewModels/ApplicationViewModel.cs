@@ -266,7 +266,7 @@ public class ApplicationViewModel : BaseViewModel
 
             if (reminder.IsReminderEnabled())
             {
-                reminder.ShowSchedulerRminder();
+                reminder.ShowSchedulerReminder();
             }
 
             if (SettingsManager.GetTechnicalSettings().IsAutoUpdateOnOpen || CommandArgs.IsAuto())

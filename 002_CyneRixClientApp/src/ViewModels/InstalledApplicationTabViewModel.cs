@@ -183,7 +183,7 @@ public class InstalledApplicationTabViewModel : TabViewModelBase
     {
         // Each row follows ProgressChanged itself, so the old rows stop listening and the new ones
         // start.
-        apps.ForEach(app => app.UnsunscribeEvents());
+        apps.ForEach(app => app.UnsubscribeEvents());
         apps = applications.Cast<InstalledApplicationViewModel>().ToList();
         apps.ForEach(app => app.SubscribeToEvents());
 

@@ -196,7 +196,7 @@ namespace CyneRix.ClientApp.ViewModels
             EventAggregator.GetEvent<ProgressChanged>().Subscribe(OnProgressChanged);
         }
 
-        public void UnsunscribeEvents()
+        public void UnsubscribeEvents()
         {
             EventAggregator.GetEvent<ProgressChanged>().Unsubscribe(OnProgressChanged);
         }

@@ -87,7 +87,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
     private BindableColor selectedOutdatedColor;
     private BindableColor selectedUpToDateColor;
 
-    private bool isAutoUpdatesOnOpen;
+    private bool isAutoUpdateOnOpen;
     private bool isAutoAppsCloseBeforeUpdate;
     private bool isAutoUpdateForAllApps;
     private bool isSilentInstall;
@@ -277,8 +277,8 @@ public class SettingsAggregatorViewModel : BaseViewModel
 
     public bool IsAutoUpdateOnOpen
     {
-        get => isAutoUpdatesOnOpen;
-        set => SetProperty(ref isAutoUpdatesOnOpen, value, () => SetTechnicalOptions());
+        get => isAutoUpdateOnOpen;
+        set => SetProperty(ref isAutoUpdateOnOpen, value, () => SetTechnicalOptions());
     }
 
     public bool IsAutoAppsCloseBeforeUpdate
@@ -547,7 +547,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
     {
         var technical = SettingsManager.GetTechnicalSettings();
 
-        isAutoUpdatesOnOpen = technical.IsAutoUpdateOnOpen;
+        isAutoUpdateOnOpen = technical.IsAutoUpdateOnOpen;
         isAutoAppsCloseBeforeUpdate = technical.IsAutoAppsCloseBeforeUpdate;
         isAutoUpdateForAllApps = technical.IsAutoUpdateForAllApps;
         isSilentInstall = technical.IsSilentInstall;
@@ -813,12 +813,12 @@ public class SettingsAggregatorViewModel : BaseViewModel
             return;
         }
 
-        var originTemplate = Templates.FirstOrDefault(t => t.Id == template.Id);
-        if (originTemplate != null)
+        var originalTemplate = Templates.FirstOrDefault(t => t.Id == template.Id);
+        if (originalTemplate != null)
         {
             // Templates and templates are the same list here, so removing through the property
             // changes the list that the Add below appends to.
-            var originalIndex = Templates.IndexOf(originTemplate);
+            var originalIndex = Templates.IndexOf(originalTemplate);
             if (originalIndex >= 0)
             {
                 Templates.RemoveAt(originalIndex);

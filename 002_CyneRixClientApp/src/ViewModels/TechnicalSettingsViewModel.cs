@@ -14,7 +14,7 @@ public class TechnicalSettingsViewModel : BaseViewModel
 
 	private readonly IDialogService dialogService;
 
-	private bool isAutoUpdatesOnOpen;
+	private bool isAutoUpdateOnOpen;
 	private bool isAutoAppsCloseBeforeUpdate;
 	private bool isAutoUpdateForAllApps;
 	private bool isSilentInstall;
@@ -33,8 +33,8 @@ public class TechnicalSettingsViewModel : BaseViewModel
 
 	public bool IsAutoUpdateOnOpen
 	{
-		get => isAutoUpdatesOnOpen;
-		set => SetProperty(ref isAutoUpdatesOnOpen, value, OnTechnicalSettingsUpdate);
+		get => isAutoUpdateOnOpen;
+		set => SetProperty(ref isAutoUpdateOnOpen, value, OnTechnicalSettingsUpdate);
 	}
 
 	public bool IsAutoAppsCloseBeforeUpdate
@@ -153,7 +153,7 @@ public class TechnicalSettingsViewModel : BaseViewModel
 	{
 		var technicalSettings = SettingsManager.GetTechnicalSettings();
 
-		isAutoUpdatesOnOpen = technicalSettings.IsAutoUpdateOnOpen;
+		isAutoUpdateOnOpen = technicalSettings.IsAutoUpdateOnOpen;
 		isAutoAppsCloseBeforeUpdate = technicalSettings.IsAutoAppsCloseBeforeUpdate;
 		isAutoUpdateForAllApps = technicalSettings.IsAutoUpdateForAllApps;
 		isSilentInstall = technicalSettings.IsSilentInstall;

@@ -45,7 +45,7 @@ public class ClientServicesTests : IDisposable
         var downloader = new ApplicationDownloader(logger);
         var progress = new ProgressLog();
 
-        var path = await downloader.GetAppNameAsync(new DownloadArgs { DownloadUrl = server.Url + "files/setup.exe?channel=1", DownloadFolder = folder, NamePreffix = "-install", FallbackName = "Setup 1.0.exe" }, CancellationToken.None);
+        var path = await downloader.GetAppNameAsync(new DownloadArgs { DownloadUrl = server.Url + "files/setup.exe?channel=1", DownloadFolder = folder, NamePrefix = "-install", FallbackName = "Setup 1.0.exe" }, CancellationToken.None);
         var result = await downloader.DownloadAppAsync("Chk_Setup", server.Url + "files/setup.exe", path, progress, CancellationToken.None);
 
         Assert.Equal(Path.Combine(folder, "setup-install.exe"), result);

@@ -85,8 +85,8 @@ namespace CyneRix.ClientApp.Services.Extensions
         {
             RemovePortableFiles(obj, portableDir);
 
-            var adress = Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RallaTixPortableApps", obj.DisplayName);
-            var cmd = new Models.RegistryDeleteCommand(adress);
+            var keyPath = Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RallaTixPortableApps", obj.DisplayName);
+            var cmd = new Models.RegistryDeleteCommand(keyPath);
 
             registryManager.DeleteRegistry(cmd);
         }

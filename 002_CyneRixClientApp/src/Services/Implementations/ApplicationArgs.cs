@@ -9,5 +9,5 @@
 
 namespace CyneRix.ClientApp.Services.Implementations;
 
-internal record ApplicationArgs(int Delay, int MaxAttempts, string SilentNamePreffix = "",
+internal record ApplicationArgs(int Delay, int MaxAttempts, string SilentNamePrefix = "",
     string UiNamePrefix = "", bool UseShell = false, bool UseCmd = false);

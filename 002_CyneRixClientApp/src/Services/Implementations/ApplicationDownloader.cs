@@ -39,9 +39,9 @@ public class ApplicationDownloader : IApplicationDownloader
                        .FirstOrDefault(Path.HasExtension) ?? args.FallbackName;
         }
 
-        if (!string.IsNullOrEmpty(args.NamePreffix))
+        if (!string.IsNullOrEmpty(args.NamePrefix))
         {
-            fileName = Path.GetFileNameWithoutExtension(fileName) + args.NamePreffix + Path.GetExtension(fileName);
+            fileName = Path.GetFileNameWithoutExtension(fileName) + args.NamePrefix + Path.GetExtension(fileName);
         }
 
         return Path.Combine(args.DownloadFolder, fileName);

@@ -5,4 +5,4 @@ using System.Collections.Generic;
 
 namespace CyneRix.ClientApp.Services.Implementations;
 
-public record AppsCatalogInfo(string MetadataVersion, string ModifiedDataTime, IEnumerable<AppInfo> Apps);
+public record AppsCatalogInfo(string MetadataVersion, string ModifiedDateTime, IEnumerable<AppInfo> Apps);

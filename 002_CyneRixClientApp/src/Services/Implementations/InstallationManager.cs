@@ -24,10 +24,10 @@ public partial class InstallationManager : IInstallationManager
     
     private static readonly IReadOnlyDictionary<string, ApplicationArgs> WhiteListAppsAndInstallationDelay = new Dictionary<string, ApplicationArgs>(StringComparer.OrdinalIgnoreCase)
     {
-        { "RustDesk", new ApplicationArgs(60, 1, SilentNamePreffix: "", UseShell: false, UiNamePrefix: "", UseCmd: false) },
-        { "SumatraPDF", new ApplicationArgs(60, 2, SilentNamePreffix: "", UiNamePrefix: "-install", UseShell: true, UseCmd: false) },
-        { "PotPlayer", new ApplicationArgs(0, 1, SilentNamePreffix: "", UiNamePrefix: "", UseShell: false, UseCmd: true) },
-        { "Dashboard", new ApplicationArgs(90, 1, SilentNamePreffix: "", UiNamePrefix: "", UseShell: true, UseCmd: false) },
+        { "RustDesk", new ApplicationArgs(60, 1, SilentNamePrefix: "", UseShell: false, UiNamePrefix: "", UseCmd: false) },
+        { "SumatraPDF", new ApplicationArgs(60, 2, SilentNamePrefix: "", UiNamePrefix: "-install", UseShell: true, UseCmd: false) },
+        { "PotPlayer", new ApplicationArgs(0, 1, SilentNamePrefix: "", UiNamePrefix: "", UseShell: false, UseCmd: true) },
+        { "Dashboard", new ApplicationArgs(90, 1, SilentNamePrefix: "", UiNamePrefix: "", UseShell: true, UseCmd: false) },
 
     };
 
@@ -89,14 +89,14 @@ public partial class InstallationManager : IInstallationManager
             installerFiles.Add(tempFile);
             if (appsUnpacker.IsInstallerPacked(tempFile))
             {
-                var exctracted = appsUnpacker.UnpackInstaller(args.VelverenInternalName, args.AppName, tempFile);
-                installerFiles.AddRange([exctracted.Executable, exctracted.RootFolder]);
-                if (string.IsNullOrEmpty(exctracted.Executable) || !File.Exists(exctracted.Executable))
+                var extracted = appsUnpacker.UnpackInstaller(args.VelverenInternalName, args.AppName, tempFile);
+                installerFiles.AddRange([extracted.Executable, extracted.RootFolder]);
+                if (string.IsNullOrEmpty(extracted.Executable) || !File.Exists(extracted.Executable))
                 {
                     throw new InvalidOperationException("Unpacked data does not contain a valid application installer");
                 }
 
-                tempFile = exctracted.Executable;
+                tempFile = extracted.Executable;
             }
 
             args.Progress.Report((InstallationStatus.Installing, ProgressArgs.Empty()));
@@ -135,7 +135,7 @@ public partial class InstallationManager : IInstallationManager
 
             if (installerFiles.Count != 0 && !downloadSettings.IsKeepInstallers)
             {
-                this.installersCleaner.RegisterForClearup(args.AppName, installerFiles.ToArray());
+                this.installersCleaner.RegisterForCleanup(args.AppName, installerFiles.ToArray());
             }
         }
     }
@@ -268,7 +268,7 @@ public partial class InstallationManager : IInstallationManager
                 DownloadFolder = cacheFolder,
                 DownloadUrl = args.InstallUrl,
                 FallbackName = ApplicationMatcher.GetInstallerName(args),
-                NamePreffix = TryGetNamePreffix(args.AppName, args.SilentInstall)
+                NamePrefix = TryGetNamePrefix(args.AppName, args.SilentInstall)
             };
             var fileName = await applicationDownloader.GetAppNameAsync(download, args.CancellationToken);
             if (!File.Exists(fileName))
@@ -301,11 +301,11 @@ public partial class InstallationManager : IInstallationManager
         }
     }
 
-    private static string? TryGetNamePreffix(string appName, bool isSilentInstall)
+    private static string? TryGetNamePrefix(string appName, bool isSilentInstall)
     {
         if (WhiteListAppsAndInstallationDelay.TryGetValue(appName, out ApplicationArgs args))
         {
-            return isSilentInstall ? args.SilentNamePreffix : args.UiNamePrefix;
+            return isSilentInstall ? args.SilentNamePrefix : args.UiNamePrefix;
         }
 
         return string.Empty;
@@ -317,9 +317,9 @@ public partial class InstallationManager : IInstallationManager
         return Task.Run(async () =>
         {
             string? message = null;
-            WhiteListAppsAndInstallationDelay.TryGetValue(args.AppName, out ApplicationArgs internallArgs);
-            var useShell = internallArgs?.UseShell ?? false;
-            var useCmd = internallArgs?.UseCmd ?? false;
+            WhiteListAppsAndInstallationDelay.TryGetValue(args.AppName, out ApplicationArgs applicationArgs);
+            var useShell = applicationArgs?.UseShell ?? false;
+            var useCmd = applicationArgs?.UseCmd ?? false;
             
             var arguments = !args.SilentInstall ? string.Empty : args.InstallArgs?.Replace('*', '"') ?? string.Empty;
             ProcessStartInfo psi = fileName.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)
@@ -342,10 +342,10 @@ public partial class InstallationManager : IInstallationManager
             int attempt = 1;
             while (!process.HasExited && process.Responding)
             {
-                if (WhiteListAppsAndInstallationDelay.ContainsKey(args.AppName) && args.SilentInstall && internallArgs.Delay > 0)
+                if (WhiteListAppsAndInstallationDelay.ContainsKey(args.AppName) && args.SilentInstall && applicationArgs.Delay > 0)
                 {
-                    await Task.Delay(TimeSpan.FromSeconds(internallArgs.Delay), args.CancellationToken);
-                    if (attempt >= internallArgs.MaxAttempts)
+                    await Task.Delay(TimeSpan.FromSeconds(applicationArgs.Delay), args.CancellationToken);
+                    if (attempt >= applicationArgs.MaxAttempts)
                     {
                         return new InstallerResponse(1, $"App {args.AppName} has been installed.");
                     }

@@ -20,7 +20,7 @@ public class InstallersCleaner : IInstallersCleaner
         this.logger = logger;
     }
 
-    public void RegisterForClearup(string appName, params string[] files)
+    public void RegisterForCleanup(string appName, params string[] files)
     {
         foreach (var file in files.Where(f => !string.IsNullOrEmpty(f)))
         {

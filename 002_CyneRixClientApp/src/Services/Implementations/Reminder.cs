@@ -40,7 +40,7 @@ public class Reminder : IReminder
         return registryManager.IsShowReminder() && !taskScheduler.IsTaskExists(TaskName);
     }
 
-    public void ShowSchedulerRminder()
+    public void ShowSchedulerReminder()
     {
         Window? ownerWindow = Application.Current.GetActiveWindow();
         (ownerWindow as IBackgroundWindow)?.ShowOverlay();

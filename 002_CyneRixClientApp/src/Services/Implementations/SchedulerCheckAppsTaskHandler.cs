@@ -64,8 +64,8 @@ public class SchedulerCheckAppsTaskHandler : ISchedulerCheckAppsTaskHandler
             logger.LogInfo(message: $"Notify user about {outdatedApps.Count()} outdated app(s).");
 
             var isOpenHomeUpdaterAction = settingsManager.GetNotificationScheduler()?.UseWnc == true
-                ? await ShowOutatedAppsWncNotificationAsync(message: outdatedAppsMessage)
-                : await ShowOutatedAppsNotificationAsync(message: outdatedAppsMessage);
+                ? await ShowOutdatedAppsWncNotificationAsync(message: outdatedAppsMessage)
+                : await ShowOutdatedAppsNotificationAsync(message: outdatedAppsMessage);
 
             return isOpenHomeUpdaterAction;
         }
@@ -90,7 +90,7 @@ public class SchedulerCheckAppsTaskHandler : ISchedulerCheckAppsTaskHandler
             a.Status == Status.OutDated && a.IsAutoScanEnabled && a.IsAutoUpdateEnabled).ToList();
     }
 
-    private async Task<bool> ShowOutatedAppsWncNotificationAsync(string message)
+    private async Task<bool> ShowOutdatedAppsWncNotificationAsync(string message)
     {
         var expiration = GetExpirationInMinutes();
         new ToastContentBuilder()
@@ -103,7 +103,7 @@ public class SchedulerCheckAppsTaskHandler : ISchedulerCheckAppsTaskHandler
         return await Task.FromResult(false);
     }
 
-    private async Task<bool> ShowOutatedAppsNotificationAsync(string message)
+    private async Task<bool> ShowOutdatedAppsNotificationAsync(string message)
     {
         taskCompletionSource = new TaskCompletionSource<bool>();
 

@@ -197,7 +197,7 @@ public class ZipBuilder : IZipBuilder
                 writer.WriteLine("Metadata info");
                 writer.WriteLine("------------------------------------");
                 writer.WriteLine("Version: " + appCatalogInfo.MetadataVersion);
-                writer.WriteLine(appCatalogInfo.ModifiedDataTime + "\n");
+                writer.WriteLine(appCatalogInfo.ModifiedDateTime + "\n");
                 writer.WriteLine("Installed apps info");
                 writer.WriteLine("------------------------------------");
                 writer.WriteLine($"Total installed apps: {appCatalogInfo.Apps.Count()}");

@@ -5,6 +5,6 @@ namespace CyneRix.ClientApp.Services.Interfaces
     /// </summary>
     public interface IInstallersCleaner
     {
-        void RegisterForClearup(string appName, params string[] files);
+        void RegisterForCleanup(string appName, params string[] files);
     }
 }

@@ -6,6 +6,6 @@ namespace CyneRix.ClientApp.Services.Interfaces
     public interface IReminder
     {
         bool IsReminderEnabled();
-        void ShowSchedulerRminder();
+        void ShowSchedulerReminder();
     }
 }
