@@ -40,7 +40,7 @@ public partial class StartupView : UserControl
         ViewModel.FilterCommand.Execute(null);
     }
 
-    private void ResizeTabControl(double currentWindowWidth)
+    private void ArrangeTopCommandBar(double currentWindowWidth)
     {
         if (currentWindowWidth < 1100)
         {
@@ -82,7 +82,7 @@ public partial class StartupView : UserControl
     protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
     {
         base.OnRenderSizeChanged(sizeInfo);
-        ResizeTabControl(sizeInfo.NewSize.Width);
+        ArrangeTopCommandBar(sizeInfo.NewSize.Width);
     }
 
     private void OnDataGridSorting(object sender, DataGridSortingEventArgs e)

@@ -30,7 +30,7 @@ public partial class UninstallerView: UserControl
         ViewModel.FilterCommand.Execute(null);
     }
 
-    private void ResizeTabControl(double currentWindowWidth)
+    private void ArrangeTopCommandBar(double currentWindowWidth)
     {
         if (currentWindowWidth < 1500)
         {
@@ -54,7 +54,7 @@ public partial class UninstallerView: UserControl
     protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
     {
         base.OnRenderSizeChanged(sizeInfo);
-        ResizeTabControl(sizeInfo.NewSize.Width);
+        ArrangeTopCommandBar(sizeInfo.NewSize.Width);
     }
 
     private void OnDataGridSorting(object sender, DataGridSortingEventArgs e)
