@@ -52,7 +52,7 @@ namespace CyneRix.ClientApp
         /// <summary>
         /// True only when this process created the mutex, that is, no other instance held it.
         /// </summary>
-        private readonly bool instance;
+        private readonly bool isFirstInstance;
 
         /// <summary>
         /// Created owned in the constructor and disposed at the start of InvokeShutdown.
@@ -96,9 +96,9 @@ namespace CyneRix.ClientApp
         {
             // The out value is true only when the named mutex did not exist yet, so a second
             // launch gets false.
-            this.mutex = new Mutex(true, MutexId, out instance);
+            this.mutex = new Mutex(true, MutexId, out isFirstInstance);
 
-            if (!instance)
+            if (!isFirstInstance)
             {
                 // With explicit mode, closing windows cannot end the process; only the Shutdown
                 // call that follows does, with exit code 1.
@@ -107,7 +107,7 @@ namespace CyneRix.ClientApp
                 return;
             }
 
-            // Skipped for a duplicate instance, which is why OnInitialized checks instance again
+            // Skipped for a duplicate instance, which is why OnInitialized checks isFirstInstance again
             // and returns at once.
             InitializeComponent();
             ConfigureStateTracker();
@@ -264,7 +264,7 @@ namespace CyneRix.ClientApp
         /// </summary>
         protected override async void OnInitialized()
         {
-            if (!instance)
+            if (!isFirstInstance)
             {
                 return;
             }

@@ -286,11 +286,11 @@ public class AdvancedFilterComboBox: ComboBox
     /// </summary>
     private static void OnOptionsChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
     {
-        var sub = (AdvancedFilterComboBox)sender;
+        var ctrl = (AdvancedFilterComboBox)sender;
 
         var newItemSource = args.NewValue as IEnumerable<FilterOption>;
 
-        sub.LoadItems(newItemSource);
+        ctrl.LoadItems(newItemSource);
     }
     #endregion
 

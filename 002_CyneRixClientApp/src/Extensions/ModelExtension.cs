@@ -24,7 +24,7 @@ public static class ModelExtension
     private static IDialogService dialogService => App.UnityContainer.Resolve<IDialogService>();
     private static ILogger logger => App.UnityContainer.Resolve<ILogger>();
 
-    public static bool GetAppFlag(this RegistryObject obj, ApplicationDto appModel, string flagName)
+    public static bool IsAppFlagOff(this RegistryObject obj, ApplicationDto appModel, string flagName)
     {
         var appRegOnlyFlag = flagName + "_" + (appModel.VelverenInternalName ?? appModel.Name);
         return obj.Get(appRegOnlyFlag, "0") == "0";
@@ -120,7 +120,7 @@ public static class ModelExtension
                                    },
                        OnFailure = () => RenameFile(tempFile, originalFileName),
                        Progress = progressCallback,
-                       CancellationToken = app.CancellationToken!.Token
+                       CancellationToken = app.CancellationTokenSource!.Token
                    };
         }
 
@@ -134,7 +134,7 @@ public static class ModelExtension
                          SilentInstall = technicalSettings.IsSilentInstall && app.IsAutoInstallEnabled,
                          IsUpdate = app is InstalledApplicationViewModel,
                          ShouldCreateRestorePoint = singleOperation,
-                         CancellationToken = app.CancellationToken?.Token ?? CancellationToken.None,
+                         CancellationToken = app.CancellationTokenSource?.Token ?? CancellationToken.None,
                          Progress = progressCallback
                      };
 
@@ -196,16 +196,16 @@ public static class ModelExtension
 
     private static (string, string, string) MarkPortableApplicationAsReadyToRemove(IRegistryManager registryManager, ApplicationViewModelBase model)
     {
-        var app = registryManager.GetRegistryObject(RegistryQuery.PortableAppsQuery,
+        var registryEntry = registryManager.GetRegistryObject(RegistryQuery.PortableAppsQuery,
                                                     app => ApplicationMatcher.MatchPortable(app, model));
 
-        if(app == null)
+        if(registryEntry == null)
         {
             return (string.Empty, string.Empty, string.Empty);
         }
 
-        var filePath = app.Get("AppPath", string.Empty);
-        var folderPath = app.Get("Folder", string.Empty);
+        var filePath = registryEntry.Get("AppPath", string.Empty);
+        var folderPath = registryEntry.Get("Folder", string.Empty);
 
         var extension = Path.GetExtension(filePath);
         var appName = Path.GetFileNameWithoutExtension(filePath);

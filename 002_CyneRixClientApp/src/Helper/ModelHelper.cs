@@ -53,9 +53,9 @@ public static class ModelHelper
         model.UninstallArgs = uninstallString;
         model.InstallLocation = installationPath;
         model.AboutUrl = string.IsNullOrEmpty(aboutUrl) ? app.AboutUrl : aboutUrl;
-        model.IsAutoUpdateEnabled = registryProperties?.GetAppFlag(app, "Skip") ?? true;
+        model.IsAutoUpdateEnabled = registryProperties?.IsAppFlagOff(app, "Skip") ?? true;
         // Set last: turning the scan off also clears Status and LatestVersion.
-        model.IsAutoScanEnabled = registryProperties?.GetAppFlag(app, "DisableAutoCheck") ?? true;
+        model.IsAutoScanEnabled = registryProperties?.IsAppFlagOff(app, "DisableAutoCheck") ?? true;
         return model;
     }
 
@@ -89,6 +89,6 @@ public static class ModelHelper
         model.VelverenProcessKeys = (app.ProcessKeys ?? string.Empty)
                                     .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                                     .ToList();
-        model.IsAutoInstallEnabled = registryProperties?.GetAppFlag(app, "Manual_Install") ?? true;
+        model.IsAutoInstallEnabled = registryProperties?.IsAppFlagOff(app, "Manual_Install") ?? true;
     }
 }

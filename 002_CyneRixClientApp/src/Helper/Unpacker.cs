@@ -42,7 +42,7 @@ namespace CyneRix.ClientApp.Helper
         {
             string tempFolder = Path.Combine(Path.GetTempPath(), appKey);
             ZipFile.ExtractToDirectory(filePath, tempFolder, true);
-            return (Directory.GetFiles(tempFolder).FirstOrDefault((ext) => ext.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || ext.EndsWith("exe", StringComparison.OrdinalIgnoreCase)), tempFolder);
+            return (Directory.GetFiles(tempFolder).FirstOrDefault((file) => file.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || file.EndsWith("exe", StringComparison.OrdinalIgnoreCase)), tempFolder);
         }
         private static (string targetFileName, string baseDirectory) InnerInstallerUnTar(string appKey, string filePath)
         {
@@ -89,7 +89,7 @@ namespace CyneRix.ClientApp.Helper
 
                     file.Seek(offset, SeekOrigin.Current);
                 }
-                return (Directory.GetFiles(tempFolder).FirstOrDefault((ext) => ext.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || ext.EndsWith("exe", StringComparison.OrdinalIgnoreCase)), tempFolder);
+                return (Directory.GetFiles(tempFolder).FirstOrDefault((file) => file.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || file.EndsWith("exe", StringComparison.OrdinalIgnoreCase)), tempFolder);
             }
         }
 

@@ -104,15 +104,15 @@ public abstract class ApplicationViewModelBase : BaseViewModel
     /// </summary>
     public virtual int MaxTextLines => 4;
 
-    public CancellationTokenSource CancellationToken { get; set; }
+    public CancellationTokenSource CancellationTokenSource { get; set; }
 
-    public bool IsCancelled => CancellationToken?.IsCancellationRequested ?? false;
+    public bool IsCancelled => CancellationTokenSource?.IsCancellationRequested ?? false;
 
     public ICommand CancelCommand => cancelCommand ??= new DelegateCommand(OnCancelCommandExecuted);
 
     public void GenerateCancelationToken()
     {
-        CancellationToken = new CancellationTokenSource();
+        CancellationTokenSource = new CancellationTokenSource();
         RaisePropertyChanged(nameof(IsCancelled));
     }
 
@@ -140,7 +140,7 @@ public abstract class ApplicationViewModelBase : BaseViewModel
     /// </summary>
     private void OnCancelCommandExecuted()
     {
-        CancellationToken?.Cancel();
+        CancellationTokenSource?.Cancel();
         RaisePropertyChanged(nameof(IsCancelled));
         Progress = null;
         SetDisplayProgress(null);

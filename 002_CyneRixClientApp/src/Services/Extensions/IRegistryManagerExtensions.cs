@@ -81,11 +81,11 @@ namespace CyneRix.ClientApp.Services.Extensions
             registryManager.UpdateRegistry(cmd);
         }
 
-        public static void RemovePortableApp(this IRegistryManager registryManager, Models.RegistryObject obj, string portableDir)
+        public static void RemovePortableApp(this IRegistryManager registryManager, Models.RegistryObject registryObject, string portableDir)
         {
-            RemovePortableFiles(obj, portableDir);
+            RemovePortableFiles(registryObject, portableDir);
 
-            var keyPath = Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RallaTixPortableApps", obj.DisplayName);
+            var keyPath = Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RallaTixPortableApps", registryObject.DisplayName);
             var cmd = new Models.RegistryDeleteCommand(keyPath);
 
             registryManager.DeleteRegistry(cmd);

@@ -140,17 +140,17 @@ namespace CyneRix.ClientApp.Services.Implementations
 			}
 			foreach (ApplicationDto r in removedApps)
 			{
-				ApplicationViewModelBase currAppVm2 = applications["App Library"].FirstOrDefault((ApplicationViewModelBase ap) => string.Equals(ap.Name, r.Name, StringComparison.OrdinalIgnoreCase));
-				if (currAppVm2 != null)
+				ApplicationViewModelBase libraryApp = applications["App Library"].FirstOrDefault((ApplicationViewModelBase ap) => string.Equals(ap.Name, r.Name, StringComparison.OrdinalIgnoreCase));
+				if (libraryApp != null)
 				{
 					HandleAppUninstall(r.Name);
-					applications["App Library"].Remove(currAppVm2);
+					applications["App Library"].Remove(libraryApp);
 				}
 			}
 			foreach (ApplicationDto a in newApps)
 			{
-				ApplicationViewModelBase currAppVm3 = applications["App Library"].FirstOrDefault((ApplicationViewModelBase ap) => string.Equals(ap.Name, a.Name, StringComparison.OrdinalIgnoreCase));
-				if (currAppVm3 == null)
+				ApplicationViewModelBase libraryApp = applications["App Library"].FirstOrDefault((ApplicationViewModelBase ap) => string.Equals(ap.Name, a.Name, StringComparison.OrdinalIgnoreCase));
+				if (libraryApp == null)
 				{
 					AddApplicationToDictionary("App Library", ModelHelper.CreateLibraryApplication(a, InstallationStatus.NotInstalled, null, null, null));
 				}
@@ -310,16 +310,16 @@ namespace CyneRix.ClientApp.Services.Implementations
 		{
 			foreach (string removedApp in removedApps)
 			{
-				if (applications.TryGetValue("App Library", out var libAppViewModelsCopy) && libAppViewModelsCopy.Find((ApplicationViewModelBase x) => string.Equals(x.Name, removedApp, StringComparison.OrdinalIgnoreCase)) is LibraryApplicationViewModel libAppVmCopy)
+				if (applications.TryGetValue("App Library", out var libraryApps) && libraryApps.Find((ApplicationViewModelBase x) => string.Equals(x.Name, removedApp, StringComparison.OrdinalIgnoreCase)) is LibraryApplicationViewModel libraryApp)
 				{
-					libAppVmCopy.Status = InstallationStatus.NotInstalled;
+					libraryApp.Status = InstallationStatus.NotInstalled;
 				}
-				if (applications.TryGetValue("My Apps", out var myAppViewModelsCopy))
+				if (applications.TryGetValue("My Apps", out var myApps))
 				{
-					ApplicationViewModelBase myAppVmCopy = myAppViewModelsCopy.Find((ApplicationViewModelBase x) => string.Equals(x.Name, removedApp, StringComparison.OrdinalIgnoreCase));
-					if (myAppVmCopy != null)
+					ApplicationViewModelBase myApp = myApps.Find((ApplicationViewModelBase x) => string.Equals(x.Name, removedApp, StringComparison.OrdinalIgnoreCase));
+					if (myApp != null)
 					{
-						applications["My Apps"].Remove(myAppVmCopy);
+						applications["My Apps"].Remove(myApp);
 					}
 				}
 			}

@@ -25,7 +25,7 @@ namespace CyneRix.ClientApp.Services.Implementations
             "Chk_PortableRogueKillerx64",
         };
 
-        private static readonly List<string> ZipFiles = new()
+        private static readonly List<string> ArchiveExtensions = new()
         {
             ".7z",
             ".rar",
@@ -81,7 +81,7 @@ namespace CyneRix.ClientApp.Services.Implementations
             logger.LogDebug($"Extracting the installer for {appName}, {filePath}");
             ZipFile.ExtractToDirectory(filePath, tempDir, true);
             return new UnpackResult(Directory.GetFiles(tempDir)
-                                             .FirstOrDefault(ext => ext.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || ext.EndsWith("exe", StringComparison.OrdinalIgnoreCase)),
+                                             .FirstOrDefault(file => file.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || file.EndsWith("exe", StringComparison.OrdinalIgnoreCase)),
                                     tempDir);
         }
 
@@ -129,7 +129,7 @@ namespace CyneRix.ClientApp.Services.Implementations
                 tarFile.Seek(offset, SeekOrigin.Current);
             }
             return new UnpackResult(Directory.GetFiles(tempDir)
-                                             .FirstOrDefault(ext => ext.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || ext.EndsWith("exe", StringComparison.OrdinalIgnoreCase)),
+                                             .FirstOrDefault(file => file.EndsWith("msi", StringComparison.OrdinalIgnoreCase) || file.EndsWith("exe", StringComparison.OrdinalIgnoreCase)),
                                     tempDir);
         }
 
@@ -138,7 +138,7 @@ namespace CyneRix.ClientApp.Services.Implementations
             bool allowsUncompressing = settingsManager.GetDownloadSettings()?.UncompressPortableApps ?? false;
 
             bool canUncompressAnyway = !UncompressBlacklistApps.Contains(velverenName, StringComparer.OrdinalIgnoreCase);
-            bool isCompressed = ZipFiles.Contains(Path.GetExtension(filePath), StringComparer.OrdinalIgnoreCase) || IsSfx(filePath);
+            bool isCompressed = ArchiveExtensions.Contains(Path.GetExtension(filePath), StringComparer.OrdinalIgnoreCase) || IsSfx(filePath);
             return allowsUncompressing && canUncompressAnyway && isCompressed;
         }
 
@@ -219,7 +219,7 @@ namespace CyneRix.ClientApp.Services.Implementations
                 var ext = Path.GetExtension(filePath);
                 var bytes = File.ReadAllBytes(filePath);
 
-                return !ZipFiles.Contains(ext, StringComparer.OrdinalIgnoreCase)
+                return !ArchiveExtensions.Contains(ext, StringComparer.OrdinalIgnoreCase)
                        && (ContainsSfxSignature(bytes, Signature7z)
                            || ContainsSfxSignature(bytes, SignatureRar)
                            || ContainsSfxSignature(bytes, SignatureZip));

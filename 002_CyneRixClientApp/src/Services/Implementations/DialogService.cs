@@ -77,14 +77,14 @@ namespace CyneRix.ClientApp.Services.Implementations
             if (activeWindow is IBackgroundWindow backgroundWindow1)
                 backgroundWindow1.HideOverlay();
         }
-        public bool? ShowConfirmation(string title, string message, string okText = null, string noText = null)
+        public bool? ShowConfirmation(string message, string title, string okText = null, string noText = null)
         {
             okText ??= ClientApp.Localization.TranslationSource.Instance[".Common_Button_Yes"];
             noText ??= ClientApp.Localization.TranslationSource.Instance[".Common_Button_No"];
             var activeWindow = Application.Current.GetActiveWindow();
             if (activeWindow is IBackgroundWindow backgroundWindow)
                 backgroundWindow.ShowOverlay();
-            var result = ActionDialog.ShowConfirmation(title, message, okText, noText);
+            var result = ActionDialog.ShowConfirmation(message, title, okText, noText);
             if (activeWindow is IBackgroundWindow backgroundWindow1)
                 backgroundWindow1.HideOverlay();
             return result;

@@ -29,9 +29,9 @@ public class PortableUpdater : IUpdater
         stream.Read(bytes, 0, bytes.Length);
         File.WriteAllBytes(tempPath, bytes);
 
-        var sArgs = string.Join(" ", args.Select(kvp => kvp.Key + "='" + kvp.Value + "'"));
+        var arguments = string.Join(" ", args.Select(kvp => kvp.Key + "='" + kvp.Value + "'"));
 
-        var process = Process.Start(GetProcessStartInfoForExe(tempPath, sArgs));
+        var process = Process.Start(GetProcessStartInfoForExe(tempPath, arguments));
         process?.BeginOutputReadLine();
         process?.BeginErrorReadLine();
         process?.WaitForExit();

@@ -147,7 +147,7 @@ public class RegistryManager : IRegistryManager
         return registryObject;
     }
 
-    private List<RegistryObject> InternalGetRegistryObjects(RegistryQuery query, RegistryKey? node)
+    private List<RegistryObject> InternalGetRegistryObjects(RegistryQuery query, RegistryKey? hive)
     {
         List<RegistryObject> registryObjects = [];
         void TryAddToCollection(RegistryObject obj)
@@ -165,7 +165,7 @@ public class RegistryManager : IRegistryManager
 
         foreach (var regNode in query.Nodes)
         {
-            using var regKey = node.OpenSubKey(regNode, RegistryKeyPermissionCheck.ReadSubTree,
+            using var regKey = hive.OpenSubKey(regNode, RegistryKeyPermissionCheck.ReadSubTree,
                                                RegistryRights.ReadKey);
             try
             {
@@ -180,7 +180,7 @@ public class RegistryManager : IRegistryManager
                 var subKeyNames = regKey?.GetSubKeyNames().ToList() ?? [];
                 foreach (var subKeyName in subKeyNames)
                 {
-                    using var subKey = node.OpenSubKey(Path.Combine(regNode, subKeyName),
+                    using var subKey = hive.OpenSubKey(Path.Combine(regNode, subKeyName),
                                                        RegistryKeyPermissionCheck.ReadSubTree,
                                                        RegistryRights.ReadKey);
                     if (query.SubKeysFilter != null && !query.SubKeysFilter.Invoke(subKey))
