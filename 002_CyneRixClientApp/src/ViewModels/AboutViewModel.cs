@@ -138,8 +138,8 @@ namespace CyneRix.ClientApp.ViewModels
         private void OnViewLogsFolderCommandExecuted()
         {
             var technicalSettings = SettingsManager.GetTechnicalSettings();
-            var args = technicalSettings.LogFilesLocation;
-            InternalExecuteAsCommand("explorer.exe", $"\"{args}\"");
+            var logFilesLocation = technicalSettings.LogFilesLocation;
+            InternalExecuteAsCommand("explorer.exe", $"\"{logFilesLocation}\"");
         }
 
         private void InternalExecuteAsCommand(string command, string args = null)
@@ -172,7 +172,7 @@ namespace CyneRix.ClientApp.ViewModels
                     return;
                 }
 
-                var zipCompleted = zipBuilder
+                var zipPath = zipBuilder
                     .Create(result)
                     .WithSystemInfo()
                     .WithSettings()
@@ -183,7 +183,7 @@ namespace CyneRix.ClientApp.ViewModels
                     .WithLogs()
                     .Build();
 
-                if (!File.Exists(zipCompleted))
+                if (!File.Exists(zipPath))
                 {
                     throw new Exception("Unexpected error during exporting.");
                 }

@@ -17,7 +17,7 @@ namespace CyneRix.ClientApp.ViewModels;
 public class AppearanceSettingsViewModel : BaseViewModel
 {
     private bool isDesktopShortcut;
-    private bool isAppsDesktopShortcuts;
+    private bool isRemoveDesktopShortcuts;
     private bool isMinimizedWhenUpdating;
     private bool isOnTrayWhenMinimized;
     private bool isOnTrayWhenClosed;
@@ -34,10 +34,10 @@ public class AppearanceSettingsViewModel : BaseViewModel
         });
     }
 
-    public bool IsAppsDesktopShortcuts
+    public bool IsRemoveDesktopShortcuts
     {
-        get => isAppsDesktopShortcuts;
-        set => SetProperty(ref isAppsDesktopShortcuts, value, OnAppearanceSettingsChanged);
+        get => isRemoveDesktopShortcuts;
+        set => SetProperty(ref isRemoveDesktopShortcuts, value, OnAppearanceSettingsChanged);
     }
 
     public bool IsMinimizedWhenUpdating
@@ -61,11 +61,11 @@ public class AppearanceSettingsViewModel : BaseViewModel
     private void OnAppearanceSettingsChanged()
     {
         // Every change writes a full snapshot of all five flags, so toggling one rewrites the
-        // whole record; IsAppsDesktopShortcuts is stored as IsRemoveDesktopShortcuts.
+        // whole record.
         SettingsManager.SetAppearanceSettings(new AppearanceSettings
         {
             IsDesktopShortcut = IsDesktopShortcut,
-            IsRemoveDesktopShortcuts = IsAppsDesktopShortcuts,
+            IsRemoveDesktopShortcuts = IsRemoveDesktopShortcuts,
             IsMinimizedWhenUpdating = IsMinimizedWhenUpdating,
             IsOnTrayWhenMinimized = IsOnTrayWhenMinimized,
             IsOnTrayWhenClosed = IsOnTrayWhenClosed
@@ -100,13 +100,13 @@ public class AppearanceSettingsViewModel : BaseViewModel
         // Fields are set instead of properties so the setter callbacks don't run; the
         // notifications below then refresh the bound controls.
         isDesktopShortcut = appearanceSettings.IsDesktopShortcut;
-        isAppsDesktopShortcuts = appearanceSettings.IsRemoveDesktopShortcuts;
+        isRemoveDesktopShortcuts = appearanceSettings.IsRemoveDesktopShortcuts;
         isMinimizedWhenUpdating = appearanceSettings.IsMinimizedWhenUpdating;
         isOnTrayWhenMinimized = appearanceSettings.IsOnTrayWhenMinimized;
         isOnTrayWhenClosed = appearanceSettings.IsOnTrayWhenClosed;
 
         RaisePropertyChanged(nameof(IsDesktopShortcut));
-        RaisePropertyChanged(nameof(IsAppsDesktopShortcuts));
+        RaisePropertyChanged(nameof(IsRemoveDesktopShortcuts));
         RaisePropertyChanged(nameof(IsMinimizedWhenUpdating));
         RaisePropertyChanged(nameof(IsOnTrayWhenMinimized));
         RaisePropertyChanged(nameof(IsOnTrayWhenClosed));

@@ -510,37 +510,37 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         var isMatch = true;
         var item = e.Item as TemplateApplicationViewModelBase;
 
-        string state = ActiveFilters?.FirstOrDefault(s => s.Type == FilterType.Type)?.Option
+        string filterType = ActiveFilters?.FirstOrDefault(s => s.Type == FilterType.Type)?.Option
                                               ?? string.Empty;
 
-        var category = ActiveFilters?.Where(s => s.Type == FilterType.Category).Select(s => s.Option) ?? Array.Empty<string>();
+        var categoryFilters = ActiveFilters?.Where(s => s.Type == FilterType.Category).Select(s => s.Option) ?? Array.Empty<string>();
 
-        if (string.Equals("Currently Enabled Apps", state) && (item.IsSelected == false || item.CanSelect == false))
+        if (string.Equals("Currently Enabled Apps", filterType) && (item.IsSelected == false || item.CanSelect == false))
         {
             e.Accepted = false;
             return;
         }
-        if (string.Equals("ARM-based Apps", state) && item.IsArmApp == false)
+        if (string.Equals("ARM-based Apps", filterType) && item.IsArmApp == false)
         {
             e.Accepted = false;
             return;
         }
-        else if (string.Equals("My Apps", state) && item.IsInstalled == false)
+        else if (string.Equals("My Apps", filterType) && item.IsInstalled == false)
         {
             e.Accepted = false;
             return;
         }
-        else if (string.Equals("Non-portable Apps", state) && item.IsPortable)
+        else if (string.Equals("Non-portable Apps", filterType) && item.IsPortable)
         {
             e.Accepted = false;
             return;
         }
-        else if (string.Equals("Portable Apps", state) && item.IsPortable == false)
+        else if (string.Equals("Portable Apps", filterType) && item.IsPortable == false)
         {
             e.Accepted = false;
             return;
         }
-        else if (category.Contains(item.Category) == false)
+        else if (categoryFilters.Contains(item.Category) == false)
         {
             e.Accepted = false;
             return;
@@ -661,7 +661,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
         var available = this.applicationManager.GetApps("App Library");
 
         // Templates hold full names (catalog export) or short names (template save), so both are matched.
-        List<ApplicationInfo> existsApps = args.AppCatalogTemplate.Applications.ToList();
+        List<ApplicationInfo> templateApps = args.AppCatalogTemplate.Applications.ToList();
 
         IEnumerable<ExportApplicationViewModel> models = available.Select(a => new ExportApplicationViewModel
         {
@@ -671,7 +671,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
             Vendor = a.Vendor,
             Version = a.Version,
             IsPortable = a.IsPortable,
-            IsSelected = existsApps.Any(e => (e.Name == a.Name || e.Name == a.ShortName) && e.IsPortable == a.IsPortable),
+            IsSelected = templateApps.Any(e => (e.Name == a.Name || e.Name == a.ShortName) && e.IsPortable == a.IsPortable),
             IsInstalled = (a as LibraryApplicationViewModel)?.Status == InstallationStatus.Installed,
             IsArmApp = a.IsArmApp,
             Category = a.Category

@@ -313,8 +313,8 @@ namespace CyneRix.ClientApp.ViewModels
         /// </summary>
         private static string GetFormattedFileName(int totalApps)
         {
-            string showCase = totalApps > 1 ? $"{totalApps}-Apps" : "1-App";
-            return $"Home-Updater-App-List-{showCase}.json";
+            string appCount = totalApps > 1 ? $"{totalApps}-Apps" : "1-App";
+            return $"Home-Updater-App-List-{appCount}.json";
         }
 
         /// <summary>

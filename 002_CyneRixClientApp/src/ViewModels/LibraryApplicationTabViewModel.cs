@@ -96,9 +96,9 @@ public class LibraryApplicationTabViewModel : TabViewModelBase
         });
     }
 
-    private void OnToggleAutoInstallCommandExecuted(LibraryApplicationViewModel args)
+    private void OnToggleAutoInstallCommandExecuted(LibraryApplicationViewModel app)
     {
-        UpdateAutoInstallState(new List<LibraryApplicationViewModel> { args }, !args.IsAutoInstallEnabled);
+        UpdateAutoInstallState(new List<LibraryApplicationViewModel> { app }, !app.IsAutoInstallEnabled);
     }
 
     #endregion
@@ -315,19 +315,19 @@ public class LibraryApplicationTabViewModel : TabViewModelBase
         RaisePropertyChanged(nameof(SortDirection));
     }
 
-    private void OnApplicationReinstallRequest(ApplicationReinstallRequest obj)
+    private void OnApplicationReinstallRequest(ApplicationReinstallRequest request)
     {
-        LibraryApplicationViewModel archivedApp = GetApp<LibraryApplicationViewModel>(obj.ApplicationName) ?? throw new InvalidOperationException($"App {obj.ApplicationName} was not found in application catalog.");
-        archivedApp.IsAutoInstallEnabled = obj.UseSilentInstall;
-        OnInstallCommandExecuted(archivedApp);
+        LibraryApplicationViewModel libraryApp = GetApp<LibraryApplicationViewModel>(request.ApplicationName) ?? throw new InvalidOperationException($"App {request.ApplicationName} was not found in application catalog.");
+        libraryApp.IsAutoInstallEnabled = request.UseSilentInstall;
+        OnInstallCommandExecuted(libraryApp);
     }
 
-    private void OnSettingsChangedHandler(SettingsChanged obj)
+    private void OnSettingsChangedHandler(SettingsChanged args)
     {
         DownloadPath = SettingsManager.GetDownloadSettings().CacheLocation;
         var appearanceSettings = SettingsManager.GetAppearanceSettings();
-        var layWasChange = appearanceSettings.IsGroupAppsLibrary != IsGroupByCategory || !string.Equals(ActualTheme, appearanceSettings.Theme);
-        if (layWasChange)
+        var layoutChanged = appearanceSettings.IsGroupAppsLibrary != IsGroupByCategory || !string.Equals(ActualTheme, appearanceSettings.Theme);
+        if (layoutChanged)
         {
             Update(apps);
             ApplyAppsFilter(SearchQuery, ActiveFilters);

@@ -141,10 +141,10 @@ namespace CyneRix.ClientApp.ViewModels
                 return;
             }
 
-            var nv = NavigationItems.FirstOrDefault(nv => nv.View == args.NavigationView);
-            if (nv != null)
+            var navigationItem = NavigationItems.FirstOrDefault(item => item.View == args.NavigationView);
+            if (navigationItem != null)
             {
-                SelectedNavigationItem = nv;
+                SelectedNavigationItem = navigationItem;
             }
         }
 

@@ -285,8 +285,8 @@ public class SchedulerViewModel : BaseViewModel
 
     private void OnLoadSchedulerSettingsCommandExecuted()
     {
-        var fromConfig = Core.Settings.Models.Scheduler.GetRecommended();
-        LoadFromConfiguration(fromConfig);
+        var recommended = Core.Settings.Models.Scheduler.GetRecommended();
+        LoadFromConfiguration(recommended);
         OnTaskOptionsChanged();
 
         Telemetry.ReportSchedulerTelemetry(TaskName, "Load Recommended Settings", "Scheduler");

@@ -1034,9 +1034,9 @@ public class SettingsAggregatorViewModel : BaseViewModel
     /// The parameter comes from the view and must be Cache, Portable or Logs; anything else throws
     /// before any dialog opens.
     /// </summary>
-    private void OnSetFolderCommandExecuted(string args)
+    private void OnSetFolderCommandExecuted(string folderType)
     {
-        var currentFolder = args switch
+        var currentFolder = folderType switch
         {
             "Cache" => cacheLocation,
             "Portable" => portableLocation,
@@ -1054,7 +1054,7 @@ public class SettingsAggregatorViewModel : BaseViewModel
 
         // Assigning through the properties runs their save callbacks, so the new folder is stored
         // at once.
-        switch (args)
+        switch (folderType)
         {
             case "Cache":
                 CacheLocation = folder;
@@ -1070,9 +1070,9 @@ public class SettingsAggregatorViewModel : BaseViewModel
         }
     }
 
-    private void OnOpenFolderCommandExecuted(string args)
+    private void OnOpenFolderCommandExecuted(string folderType)
     {
-        var folder = args switch
+        var folder = folderType switch
         {
             "Cache" => cacheLocation,
             "Portable" => portableLocation,

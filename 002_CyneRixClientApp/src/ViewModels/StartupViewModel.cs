@@ -587,13 +587,13 @@ public partial class StartupViewModel : BaseViewModel
         RaiseCommandExecuteChanges();
     }
 
-    private void HandleException(Exception exception, string? serviceName = null, bool showDialog = true)
+    private void HandleException(Exception exception, string? objectName = null, bool showDialog = true)
     {
-        string message = serviceName == null
+        string message = objectName == null
             ? $"Unable to exeute action due to an error:\n{exception.Message}"
             : $"Unable to execute action for startup object due to an error:\n{exception.Message}";
 
-        string prefix = serviceName != null ? $"[{serviceName}]: " : string.Empty;
+        string prefix = objectName != null ? $"[{objectName}]: " : string.Empty;
 
         Logger.LogError(prefix + message, exception);
 

@@ -201,7 +201,7 @@ namespace CyneRix.ClientApp.ViewModels
 
                 // Each key is a column name, and its list collects one value per exported app, in
                 // view order, before ToCsv turns the dictionary into text.
-                var dict = new Dictionary<string, List<string>>
+                var columns = new Dictionary<string, List<string>>
                 {
                     { nameof(UninstallApplicationModel.DisplayName), new List<string>() },
                     { nameof(UninstallApplicationModel.Version), new List<string>() },
@@ -219,15 +219,15 @@ namespace CyneRix.ClientApp.ViewModels
 
                     foreach (var propertyInfo in properties)
                     {
-                        if (dict.TryGetValue(propertyInfo.Name, out var value))
+                        if (columns.TryGetValue(propertyInfo.Name, out var value))
                         {
-                            dict[propertyInfo.Name].Add(propertyInfo.GetValue(app, null)?.ToString());
+                            columns[propertyInfo.Name].Add(propertyInfo.GetValue(app, null)?.ToString());
                         }
                     }
                 }
 
                 // An existing file at the chosen path is overwritten.
-                File.WriteAllText(saveFile, dict.ToCsv());
+                File.WriteAllText(saveFile, columns.ToCsv());
 
                 dialogService.ShowInfo(GetLocalized("UninstallerView_ExportCompleted_Dialog_Title"), string.Format(GetLocalized("UninstallerView_ExportCompleted_Dialog_MessageFormat"), saveFile));
             }
@@ -507,7 +507,7 @@ namespace CyneRix.ClientApp.ViewModels
             // When no Type option is active, this falls back to All Apps, which lets every app
             // past the type step.
             var selectedFilterType = ActiveFilters?.FirstOrDefault(x => x.Type is FilterType.Type && x.IsActive.GetValueOrDefault())?.Option ?? "All Apps";
-            var getActiveFilterOptions = ActiveFilters?.Where(x => x.IsActive.GetValueOrDefault()).Select(x => x.Option).ToList() ?? new List<string>();
+            var activeFilterOptions = ActiveFilters?.Where(x => x.IsActive.GetValueOrDefault()).Select(x => x.Option).ToList() ?? new List<string>();
 
             // NOTE: Select only type of apps that is only in software library or user-installed (non-library).
             if (string.Equals(selectedFilterType, "User-Installed Apps") && appModel.IsLibraryApplication)
@@ -523,7 +523,7 @@ namespace CyneRix.ClientApp.ViewModels
 
             // The app's portability tag must be among the active option names, or it is hidden
             // whatever the search text.
-            if (!getActiveFilterOptions.Contains(portableFilterTag))
+            if (!activeFilterOptions.Contains(portableFilterTag))
             {
                 e.Accepted = false;
                 return;

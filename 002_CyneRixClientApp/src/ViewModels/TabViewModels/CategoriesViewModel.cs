@@ -132,7 +132,7 @@ public class CategoriesViewModel : BaseViewModel
 
         int index = 0;
         // With 14 known categories this is 13, the last palette index.
-        var total = knownCategories.Count - 1;
+        var lastColorIndex = knownCategories.Count - 1;
 
         foreach (var category in Categories)
         {
@@ -143,7 +143,7 @@ public class CategoriesViewModel : BaseViewModel
 
             // The index runs 0, 1, …, 13 and then wraps to 1, never 0, so the 15th entry reuses
             // colour 1 and only the first entry gets the neutral colour.
-            index = index < total ? index + 1 : 1; // Restart color if the categories count is higher than the colors
+            index = index < lastColorIndex ? index + 1 : 1; // Restart color if the categories count is higher than the colors
         }
 
         SelectedCategory = Categories.FirstOrDefault();
