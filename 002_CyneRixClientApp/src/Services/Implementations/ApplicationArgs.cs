@@ -2,11 +2,6 @@
  * Positional record where only Delay and MaxAttempts are required; the prefixes default to empty
  * and both launch flags to false.
  */
-#region
-
-
-#endregion
-
 namespace CyneRix.ClientApp.Services.Implementations;
 
 internal record ApplicationArgs(int Delay, int MaxAttempts, string SilentNamePrefix = "",

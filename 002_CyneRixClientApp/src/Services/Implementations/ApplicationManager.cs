@@ -37,7 +37,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 
 		public void HandleAppDownload(ApplicationDto app, ApplicationDownloaded @event)
 		{
-			registryManager.UpdateRegistry(new RegistryUpdateCommand(Path.Combine("SOFTWARE\\RallaTix\\DownloadedApps", @event.App.Name), new KeyValuePair<string, object>("DisplayName", (object)@event.App.Name), new KeyValuePair<string, object>("AppPath", (object)@event.DownloadedAppPath), new KeyValuePair<string, object>("Publisher", (object)@event.App.Vendor), new KeyValuePair<string, object>("DisplayVersion", (object)@event.App.Version)));
+			registryManager.UpdateRegistry(new RegistryUpdateCommand(Path.Combine("SOFTWARE\\RallaTix\\DownloadedApps", @event.App.Name), new KeyValuePair<string, object>("DisplayName", @event.App.Name), new KeyValuePair<string, object>("AppPath", @event.DownloadedAppPath), new KeyValuePair<string, object>("Publisher", @event.App.Vendor), new KeyValuePair<string, object>("DisplayVersion", @event.App.Version)));
 			InstalledApplicationViewModel appModel = ModelHelper.CreateInstalledApplication(app, app.Name, null, string.Empty, Status.NotInstalled, @event.App.Version, app.AboutUrl, null, Path.GetDirectoryName(@event.DownloadedAppPath));
 			AddApplicationToDictionary("My Apps", appModel);
 		}
@@ -48,14 +48,13 @@ namespace CyneRix.ClientApp.Services.Implementations
 			if (registryApp != null && app != null)
 			{
 				RegistryObject regProp = registryManager.GetApplicationRegistryProperties(app);
-				ApplicationDto app2 = app;
 				string displayName = registryApp.DisplayName;
 				string displayIcon = registryApp.Get("DisplayIcon");
 				string version = registryApp.Get("DisplayVersion");
 				string aboutUrl = registryApp.AboutUrl;
 				string uninstallString = registryApp.Get("UninstallString");
 				string installationPath = registryApp.GetInstallationPath(app);
-				InstalledApplicationViewModel appModel = ModelHelper.CreateInstalledApplication(app2, displayName, regProp, displayIcon, null, version, aboutUrl, uninstallString, installationPath);
+				InstalledApplicationViewModel appModel = ModelHelper.CreateInstalledApplication(app, displayName, regProp, displayIcon, null, version, aboutUrl, uninstallString, installationPath);
 				AddApplicationToDictionary("My Apps", appModel);
 				ApplicationViewModelBase currAppVm = applications["App Library"].FirstOrDefault((ApplicationViewModelBase a) => string.Equals(app.Name, a.Name, StringComparison.OrdinalIgnoreCase));
 				if (currAppVm != null)
@@ -75,23 +74,19 @@ namespace CyneRix.ClientApp.Services.Implementations
 		{
 			AppsConcurrentBag bag = new AppsConcurrentBag();
 			List<ApplicationDto> allApps = appsMetadata.AllApplications;
-			IEnumerable<ApplicationDto> result;
 			IEnumerable<ApplicationDto> removedApps;
 			if (cachedApps.Count == 0)
 			{
-				IEnumerable<ApplicationDto> empty = Array.Empty<ApplicationDto>();
-				result = empty;
+				removedApps = Array.Empty<ApplicationDto>();
 			}
 			else
 			{
-				result = cachedApps.Except(allApps, ApplicationDtoEqualityComparer.Default);
+				removedApps = cachedApps.Except(allApps, ApplicationDtoEqualityComparer.Default);
 			}
-			removedApps = result;
 			IEnumerable<ApplicationDto> newApps;
 			if (cachedApps.Count == 0)
 			{
-				IEnumerable<ApplicationDto> empty = Array.Empty<ApplicationDto>();
-				newApps = empty;
+				newApps = Array.Empty<ApplicationDto>();
 			}
 			else
 			{
@@ -111,14 +106,12 @@ namespace CyneRix.ClientApp.Services.Implementations
 				bag.AddLibraryApp(ModelHelper.CreateLibraryApplication(app, status, regProp, registeredApp?.AboutUrl, displayIcon));
 				if (registeredApp != null)
 				{
-					ApplicationDto app2 = app;
 					string displayName = registeredApp.DisplayName;
-					string displayIcon2 = displayIcon;
 					string version = registeredApp.Get("DisplayVersion");
 					string aboutUrl = registeredApp.AboutUrl;
 					string uninstallString = registeredApp.UninstallArgs;
 					string installationPath = registeredApp.GetInstallationPath(app);
-					InstalledApplicationViewModel item = ModelHelper.CreateInstalledApplication(app2, displayName, regProp, displayIcon2, null, version, aboutUrl, uninstallString, installationPath);
+					InstalledApplicationViewModel item = ModelHelper.CreateInstalledApplication(app, displayName, regProp, displayIcon, null, version, aboutUrl, uninstallString, installationPath);
 					bag.AddInstalledApp(item);
 				}
 				else
@@ -176,7 +169,7 @@ namespace CyneRix.ClientApp.Services.Implementations
 					AssociatedRegistryKey = ro.RegKey,
 					DisplayName = ro.Get("DisplayName", string.Empty),
 					DisplayVersion = version,
-					Publisher = (ro.Get<string>("Publisher", null) ?? fileMetadataAttributes.Item1),
+					Publisher = (ro.Get<string>("Publisher", null) ?? fileMetadataAttributes.Company),
 					InstallDate = FormatDate(ro.Get("InstallLocation", string.Empty), ro.Get("InstallDate", string.Empty)),
 					InstallFolder = (regApp?.IsPortable == true) ? ro.Get("Folder") : string.Empty,
 					UninstallArgs = ((regApp?.IsPortable == true) ? ro.Get("AppPath") : ro.UninstallArgs),
@@ -202,15 +195,13 @@ namespace CyneRix.ClientApp.Services.Implementations
 				applications[key].Add(appModel);
 				return;
 			}
-			string text = key;
-			string text2 = text;
-			if (!(text2 == "App Library"))
+			if (key != "App Library")
 			{
-				if (!(text2 == "My Apps") || !(existingModel is InstalledApplicationViewModel existingInstalledModel) || !(appModel is InstalledApplicationViewModel newModel))
+				if (key != "My Apps" || !(existingModel is InstalledApplicationViewModel existingInstalledModel) || !(appModel is InstalledApplicationViewModel newModel))
 				{
 					return;
 				}
-				if (existingInstalledModel.OperationStatus == default)
+				if (existingInstalledModel.OperationStatus == OperationStatus.Idle)
 				{
 					applications[key].Remove(existingModel);
 					applications[key].Add(appModel);

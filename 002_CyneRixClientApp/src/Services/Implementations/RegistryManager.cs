@@ -104,7 +104,7 @@ public class RegistryManager : IRegistryManager
         // Add properties from the Registry that were requested
         foreach (var propName in requestedProps)
         {
-            var propValue = registryKey?.GetValue(propName)?.ToString() ?? null;
+            var propValue = registryKey?.GetValue(propName)?.ToString();
             if (propValue == null)
             {
                 propValue = string.Empty;
@@ -127,7 +127,7 @@ public class RegistryManager : IRegistryManager
                 }
                 else
                 {
-                    value = val?.ToString() ?? null;
+                    value = val?.ToString();
                     if (value == null)
                     {
                         value = string.Empty;
