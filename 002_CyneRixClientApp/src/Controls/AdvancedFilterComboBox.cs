@@ -684,7 +684,7 @@ public class AdvancedFilterComboBox: ComboBox
 
             // The overlay gets int.MaxValue - 1 so the popup and toggle, set to int.MaxValue, stay
             // above it and remain clickable.
-            Panel.SetZIndex(overlay, 2147483646);
+            Panel.SetZIndex(overlay, int.MaxValue - 1);
             Panel.SetZIndex(popup, int.MaxValue);
             Panel.SetZIndex(toggle, int.MaxValue);
 

@@ -168,7 +168,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
     public ICommand BatchSelectionUpdateCommand => batchSelectionUpdateCommand ??= new DelegateCommand<bool?>(OnBatchSelectionUpdateCommandExecute);
     public ICommand CancelCommand => cancelCommand ??= new DelegateCommand(OnCancelCommandExecuted);
 
-    public ICommand RetryInstallCommand => retryInstallCommand ??= new DelegateCommand<TemplateApplicationViewModelBase>(OnRetryInstallCommandExecuted, app => app is ImportApplicationViewModel model && model?.Status == InstallationStatus.Failed && !IsBusy);
+    public ICommand RetryInstallCommand => retryInstallCommand ??= new DelegateCommand<TemplateApplicationViewModelBase>(OnRetryInstallCommandExecuted, app => app is ImportApplicationViewModel model && model.Status == InstallationStatus.Failed && !IsBusy);
 
     public ICommand ApplyFiltersCommand => applyFiltersCommand ??= new DelegateCommand(OnApplyFiltersCommandExecuted, () => !IsBusy);
 
@@ -700,7 +700,7 @@ public class EditAppCatalogTemplateViewModel : DialogViewModel
                 VelverenInternalName = application?.VelverenInternalName,
                 Version = application?.Version ?? app.Version,
                 Category = application?.Category ?? "Other",
-                Status = (InstallationStatus)(application?.Status ?? InstallationStatus.Unknown),
+                Status = application?.Status ?? InstallationStatus.Unknown,
                 IsSelected = application?.Status is InstallationStatus.NotInstalled or InstallationStatus.Failed ? true : null,
                 AppModel = application?.AppModel,
                 IsInstalled = application?.Status == InstallationStatus.Installed,

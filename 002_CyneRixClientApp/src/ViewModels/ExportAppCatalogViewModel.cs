@@ -247,7 +247,7 @@ namespace CyneRix.ClientApp.ViewModels
         {
             var selectedApps = AppsViewSource.View?.OfType<ExportApplicationViewModel>()?.Where(app => app.IsSelected.GetValueOrDefault())?.ToList() ?? new List<ExportApplicationViewModel>();
 
-            var fileName = DialogService.ShowSaveDialog(string.Format(GetFormattedFileName(selectedApps.Count)), JsonExtension);
+            var fileName = DialogService.ShowSaveDialog(GetFormattedFileName(selectedApps.Count), JsonExtension);
             if (string.IsNullOrEmpty(fileName))
             {
                 return;
@@ -431,7 +431,7 @@ namespace CyneRix.ClientApp.ViewModels
                 IsPortable = a.IsPortable,
                 Category = a.Category,
                 IsSelected = false,
-                IsInstalled = a is LibraryApplicationViewModel ? (a as LibraryApplicationViewModel).Status == InstallationStatus.Installed : false,
+                IsInstalled = (a as LibraryApplicationViewModel)?.Status == InstallationStatus.Installed,
                 IsArmApp = a.IsArmApp
             }).OrderBy(a => a.Name).ToList().ToAutoNotifyCollection();
 

@@ -255,7 +255,7 @@ namespace CyneRix.ClientApp.ViewModels
                 LatestVersion = null;
             }
 
-            RaisePropsChanged(new[] { nameof(Group), nameof(Status) });
+            RaisePropsChanged(nameof(Group), nameof(Status));
         }
 
         public override void OnCancelOperation()

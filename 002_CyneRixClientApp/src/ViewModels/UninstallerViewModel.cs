@@ -429,7 +429,7 @@ namespace CyneRix.ClientApp.ViewModels
             //       these will be disabled. Do not remove.
             UninstallSelectedAppsCommand.RaiseCanExecuteChanged();
             // NOTE: Export csv for the filtered
-            ExportCsvCommand.RaiseCanExecuteChanged(); ;
+            ExportCsvCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>

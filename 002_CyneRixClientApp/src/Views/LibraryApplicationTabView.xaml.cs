@@ -1,3 +1,4 @@
+using CyneRix.ClientApp.Models;
 using CyneRix.ClientApp.ViewModels;
 using CyneRix.ClientApp.ViewModels.ApplicationViewModels;
 using System;
@@ -35,7 +36,7 @@ namespace CyneRix.ClientApp.Views {
                 return;
             }
 
-            if (application.Status != default) {
+            if (application.Status != InstallationStatus.NotInstalled) {
                 return;
             }
 

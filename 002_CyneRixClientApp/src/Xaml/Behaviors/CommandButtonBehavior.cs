@@ -134,7 +134,7 @@ public class CommandButtonBehavior : Behavior<Button>
         {
             CommandType.Install => ApplicationPredicates.AppsToInstallPredicate,
             CommandType.Update => ApplicationPredicates.AppsToUpdatePredicate,
-            _ => (Func<ApplicationViewModelBase, bool>)(app => true)
+            _ => app => true
         };
 
         apps = apps.Where(app => predicate.Invoke(app));
