@@ -18,8 +18,7 @@ namespace CyneRix.Core.Services.Implementations
         private readonly ISettingsManager settingsManager;
 
         public FileLogger()
-            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                "Northwind Labs", "Logs"))
+            : this(TechnicalSettings.DefaultLogFilesLocation)
         {
         }
 
